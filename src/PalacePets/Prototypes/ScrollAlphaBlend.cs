@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace PalacePets.Prototypes
+{
+    public class ScrollAlphaBlend : MonoBehaviour
+    {
+    }
+
+}

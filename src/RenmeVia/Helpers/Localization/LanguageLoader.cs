@@ -1,0 +1,24 @@
+using SmartLocalization;
+using UnityEngine;
+
+namespace RenmeVia.Helpers.Localization
+{
+    /// <summary>
+    /// Language loader - extension to LanguageManager
+    /// </summary>
+    public class LanguageLoader  {
+
+	    public LanguageLoader()
+        {
+        }
+
+        /// <summary>
+        /// Always returns an empty string.
+        /// </summary>
+        public static string GetLanguage()
+        {
+            string retLanguage = string.Empty;
+            return retLanguage;
+        }
+    }
+}
