@@ -42,7 +42,7 @@ public class StoryAnimationPlayer : MonoBehaviour
 
     public void OpenMouth()
     {
-        ((PalacePets.Audio.StoryAudioManager)Singleton<PalacePets.Audio.AudioManager>.Instance).PlayStoryPetVO(onComplete: CloseMouth);
+        ((PalacePets.Audio.StoryAudioManager)Singleton<PalacePets.Audio.AudioManager>.Instance).PlayStoryPetVO(onEnd: CloseMouth);
         for (int i = 0; i < MouthRegions.Length; i++)
         {
             // Playing from a normalized time of 0.95 starts the talk state near its end.

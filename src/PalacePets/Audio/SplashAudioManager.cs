@@ -1,7 +1,6 @@
 using PalacePets.Relay;
 using PalacePets.UI;
 using RenmeVia.Helpers;
-using RenmeVia.Helpers.Base;
 using UnityEngine;
 
 namespace PalacePets.Audio

@@ -2,7 +2,6 @@
 
 using PalacePets.Audio;
 using RenmeVia.Helpers;
-using RenmeVia.Managers.Scripts;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -1,7 +1,6 @@
 #region
 
 using System.Collections.Generic;
-using PalacePets.Analytics;
 using PalacePets.Management;
 using PalacePets.Relay;
 using RenmeVia.Helpers;

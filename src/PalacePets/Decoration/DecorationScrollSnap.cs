@@ -1,6 +1,5 @@
 #region
 
-using PalacePets.Analytics;
 using PalacePets.Management;
 using RenmeVia.Helpers;
 using RenmeVia.Helpers.Systems;

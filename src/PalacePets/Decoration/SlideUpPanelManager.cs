@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using RenmeVia.Helpers;
+using PalacePets.Audio;
 
 namespace PalacePets.Decoration
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using RenmeVia.Monetizing;
 
 namespace PalacePets.Decoration
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PalacePets.Base;
 using PalacePets.Management;
 using PalacePets.Audio;
 using PalacePets.Relay;
@@ -8,9 +7,7 @@ using RenmeVia.UI;
 using RenmeVia.Helpers.UI;
 using RenmeVia.Helpers.Systems;
 using RenmeVia.Helpers;
-using RenmeVia.Helpers.Encryption;
 using RenmeVia.Helpers.Localization;
-using RenmeVia.Helpers.Features;
 using PalacePets.Data;
 using System.Collections.Generic;
 

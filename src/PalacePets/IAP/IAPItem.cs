@@ -7,7 +7,6 @@ using UnityEngine;
 using PalacePets.Pets;
 using RenmeVia.Helpers;
 using SmartLocalization;
-using SimpleJSON;
 using System;
 
 namespace PalacePets.IAP

@@ -63,7 +63,7 @@ namespace PalacePets.IAP
         {
             var locale = LocaleConverter.GetLocaleFromCurrentLanguage();
             var suite = PetSuite.Instance;
-            if (locale == Locale.Nothing)
+            if (locale == Locale.Unknown)
             {
                 Debug.LogWarning("Unknown Locale - returning no IAP items");
                 return null;
@@ -101,7 +101,7 @@ namespace PalacePets.IAP
         {
             var locale = LocaleConverter.GetLocaleFromCurrentLanguage();
             var suite = PetSuite.Instance;
-            if (locale == Locale.Nothing)
+            if (locale == Locale.Unknown)
             {
                 Debug.LogWarning("Unknown Locale - returning empty IAP list");
                 yield break;

@@ -374,7 +374,7 @@ namespace PalacePets.ParentPortal
             {
                 // Every pet that still needs downloading is requested, not only the ones just
                 // bought.
-                Singleton<DownloadManager>.Instance.DownloadPets(Singleton<PetSuite>.Instance.Pets.Where(t => t.NeedsToBeDownloaded).Select(t => t.Identifier));
+                Singleton<DownloadManager>.Instance.DownloadPets(Singleton<PetSuite>.Instance.Pets.Where(t => t.NeedsToBeDownloaded).Select(t => t.Identifier), null);
             }
         }
 

@@ -1,9 +1,7 @@
-using FancyScrollView;
 using PalacePets.Data;
 using PalacePets.Loading;
 using PalacePets.Management;
 using PalacePets.Pets;
-using PalacePets.Platform;
 using PalacePets.Relay;
 using PalacePets.UI;
 using System;

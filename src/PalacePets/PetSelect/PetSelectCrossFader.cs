@@ -1,4 +1,3 @@
-using FancyScrollView;
 using PalacePets.Pets;
 using RenmeVia.Helpers;
 using RenmeVia.UI;

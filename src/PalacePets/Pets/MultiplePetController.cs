@@ -1,7 +1,6 @@
 using PalacePets.Management;
 using PalacePets.Pets;
 using System.Collections.Generic;
-using RenmeVia.Audio;
 using RenmeVia.Helpers;
 using RenmeVia.Helpers.Loading;
 using RenmeVia.UI;

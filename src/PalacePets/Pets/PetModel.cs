@@ -3,10 +3,8 @@ using PalacePets.Story;
 using SmartLocalization;
 using System.Collections.Generic;
 using System.IO;
-using RenmeVia.Data;
 using RenmeVia.Helpers.Localization;
 using RenmeVia.Platform;
-using RenmeVia.Services;
 using UnityEngine;
 
 namespace PalacePets.Pets
@@ -224,7 +222,7 @@ namespace PalacePets.Pets
                 bool bundledInStreaming = File.Exists(localPath);
                 if (bundledInStreaming) { return false; }
 
-                string remotePath = Cytera.AMPS.AMPSHelper.GetAsset(Identifier);
+                string remotePath = Cytera.AMPS.AMPSHelper.GetAsset(Identifier, true, false);
                 // Locked and bundled pets never count as needing a download, even with no remote
                 // asset.
                 return (remotePath == null && !IsLocallyBundled && IsUnlocked);

@@ -3,7 +3,6 @@ using UnityEngine;
 using RenmeVia.Helpers;
 using RenmeVia.Helpers.Systems;
 using RenmeVia.Helpers.UI;
-using RenmeVia.Helpers.Events;
 
 namespace PalacePets.Splash
 {

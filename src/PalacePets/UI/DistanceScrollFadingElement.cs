@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace PalacePets.UI
 {
-    using PalacePets.UI.Buttons;
 
     /// <summary>
     /// Fades an element by scroll position while it is being dragged, then fades it back in over

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 namespace PalacePets.UI
 {
-    using PalacePets.UI.Buttons;
 
     /// <summary>
     /// Same fading as the element version, and also fades the child Text's alpha; the fade-in runs

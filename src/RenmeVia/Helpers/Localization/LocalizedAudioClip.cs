@@ -1,6 +1,5 @@
 using SmartLocalization;
 using UnityEngine;
-using UnityEngine.Video;
 
 namespace RenmeVia.Helpers.Localization
 {

@@ -9,7 +9,6 @@ using System.IO;
 using RenmeVia;
 using RenmeVia.Helpers;
 using RenmeVia.Helpers.Systems;
-using RenmeVia.TFBGameObjects;
 
 namespace RenmeVia.Helpers.Screenshot
 {

@@ -48,7 +48,7 @@ namespace RenmeVia.Helpers.Systems
 			DebugLog("AnalyticsHelper: LogEvent: " + eventName);
 		}
 		
-		public static void LogPageViewAction(string location, string message)
+		public static void LogPageViewAction(string location, string message = null)
 		{
 			Dictionary<string, object> data = new Dictionary<string, object>();
 			data.Add("location", location);
@@ -61,7 +61,7 @@ namespace RenmeVia.Helpers.Systems
 			LogGenericEvent("page_view", data);
 		}
 		
-		public static void LogGameAction(string context, string action, string type)
+		public static void LogGameAction(string context, string action, string type = null)
 		{
 			Dictionary<string, object> data = new Dictionary<string, object>();
 			data.Add("context", context);
@@ -85,7 +85,7 @@ namespace RenmeVia.Helpers.Systems
 			LogGenericEvent("timing", data);
 		}
 		
-		public static void LogNavigationAction(string from, string button, string to, string targetURL)
+		public static void LogNavigationAction(string from, string button, string to, string targetURL = null)
 		{
 			Dictionary<string, object> data = new Dictionary<string, object>();
 			data.Add("from_location", from);

@@ -29,7 +29,7 @@ namespace RenmeVia.Helpers.UI {
 		#region private and protected methods	
 		public virtual void Start() {
 
-			if(Singleton<RenmeVia.Helpers.Systems.BuildConfig>.InstanceExists && Singleton<RenmeVia.Helpers.Systems.BuildConfig>.Instance.Platform==TargetPlatform.iOS){
+			if(Singleton<RenmeVia.Helpers.Systems.BuildConfig>.InstanceExists && Singleton<RenmeVia.Helpers.Systems.BuildConfig>.Instance.Platform==RenmeVia.Helpers.Systems.TargetPlatform.iOS){
 				enabled = false;
 			}
 		}

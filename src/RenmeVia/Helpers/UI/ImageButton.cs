@@ -7,7 +7,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using UnityEngine.Assertions;
 using UnityEngine.EventSystems;
 
 namespace RenmeVia.Helpers.UI

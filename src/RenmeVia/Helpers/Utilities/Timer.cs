@@ -40,7 +40,7 @@ namespace RenmeVia.Helpers.Utilities
         /// <param name="isRunning">If set to <c>true</c> is running.</param>
         /// <param name="timerType">Timer type.</param>
         /// <param name="overwriteIfExisting">If set to <c>true</c> overwrite if existing.</param>
-        public Timer(string timerName, float time, Action elapsedEvent = null, bool isRunning = false, TimerType timerType = TimerType.Original, bool overwriteIfExisting = false)
+        public Timer(string timerName, float time, Action elapsedEvent = null, bool isRunning = false, TimerType timerType = TimerType.OnceOff, bool overwriteIfExisting = false)
         {
             this.timerName = timerName;
             this.time = time;
@@ -121,7 +121,7 @@ namespace RenmeVia.Helpers.Utilities
                     // Fires while still registered, then removes itself from the manager. The
                     // manager's snapshot in Update is what lets this removal happen in the middle
                     // of its loop.
-                    case TimerType.Original:
+                    case TimerType.OnceOff:
                         isRunning = false;
                         FireEvent();
                         Dispose();

@@ -86,7 +86,7 @@ namespace RenmeVia.Helpers.Utilities
         /// <param name="isRunning">If set to <c>true</c> is running.</param>
         /// <param name="timerType">Timer type.</param>
         /// <param name="overwriteIfExisting">If set to <c>true</c> overwrite if existing.</param>
-        public Timer AddTimer(string timerName, float time, System.Action elapsedEvent = null, bool isRunning = false, TimerType timerType = TimerType.Original, bool overwriteIfExisting = false)
+        public Timer AddTimer(string timerName, float time, System.Action elapsedEvent = null, bool isRunning = false, TimerType timerType = TimerType.OnceOff, bool overwriteIfExisting = false)
         {
             // The Timer constructor registers the new timer by calling the other AddTimer
             // overload, so this overload only builds the timer and returns it.
