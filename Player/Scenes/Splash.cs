@@ -69,11 +69,5 @@ namespace Player.Scenes
             B.Set(warnings, "iapPopup", Popup("StoreNoticePopup", popups.transform, warnings, "This app offers in-app purchases."));
             B.Set(warnings, "volumeWarningPopup", Popup("VolumeWarningPopup", popups.transform, warnings, "Your device is muted. Turn the sound up to hear the story."));
         }
-
-        [Scene("PetSelect")]
-        private static void BuildPetSelect()
-        {
-            B.Camera();
-        }
     }
 }

@@ -24,8 +24,8 @@ namespace Player.Scenes
 {
     public static class StartUp
     {
-        /// <summary>The persistent managers, in the order they must wake; other scenes' code
-        /// adds its managers to these lists.</summary>
+        /// <summary>The persistent managers, in the order they must wake. The core ones come
+        /// first; other areas' [Assets] methods add theirs.</summary>
         public static readonly List<GameObject> Managers = new List<GameObject>();
         public static readonly List<GameObject> AndroidManagers = new List<GameObject>();
         public static readonly List<GameObject> GooglePlayManagers = new List<GameObject>();
@@ -42,27 +42,27 @@ namespace Player.Scenes
         [Assets]
         private static void Register()
         {
-            Managers.Clear();
-            AndroidManagers.Clear();
-            GooglePlayManagers.Clear();
-            Managers.Add(Manager<BuildConfig>("BuildConfig", "BuildConfig"));
-            Managers.Add(Manager<PlatformHelperAndroid>("PlatformHelper"));
-            Managers.Add(Manager<AssetBundleCatalogue>("AssetBundleCatalogue", "AssetBundleCatalogue"));
-            Managers.Add(Manager<PetSuite>("PetSuite", "PetSuite"));
-            Managers.Add(Manager<GameManager>("GameManager"));
-            Managers.Add(Manager<LanguageDetector>("LanguageDetector"));
-            Managers.Add(Manager<LanguageManagerInitializer>("LanguageManagerInitializer"));
-            Managers.Add(Manager<IAPManager>("IAPManager", "IAPManager"));
-            Managers.Add(Manager<PetBundleManager>("PetBundleManager"));
-            Managers.Add(Manager<TransitionManager>("TransitionManager"));
-            Managers.Add(Manager<SceneRelay>("SceneRelay"));
-            Managers.Add(Manager<PopupController>("PopupController"));
-            Managers.Add(AudioSources());
-            Managers.Add(B.Prefab("Settings", go =>
+            Managers.InsertRange(0, new[]
             {
-                go.AddComponent<PreferencesManager>();
-                go.AddComponent<SettingsManager>();
-            }));
+                Manager<BuildConfig>("BuildConfig", "BuildConfig"),
+                Manager<PlatformHelperAndroid>("PlatformHelper"),
+                Manager<AssetBundleCatalogue>("AssetBundleCatalogue", "AssetBundleCatalogue"),
+                Manager<PetSuite>("PetSuite", "PetSuite"),
+                Manager<GameManager>("GameManager"),
+                Manager<LanguageDetector>("LanguageDetector"),
+                Manager<LanguageManagerInitializer>("LanguageManagerInitializer"),
+                Manager<IAPManager>("IAPManager", "IAPManager"),
+                Manager<PetBundleManager>("PetBundleManager"),
+                Manager<TransitionManager>("TransitionManager"),
+                Manager<SceneRelay>("SceneRelay"),
+                Manager<PopupController>("PopupController"),
+                AudioSources(),
+                B.Prefab("Settings", go =>
+                {
+                    go.AddComponent<PreferencesManager>();
+                    go.AddComponent<SettingsManager>();
+                })
+            });
         }
 
         /// <summary>The audio sources of the game, each on its mixer group.</summary>
