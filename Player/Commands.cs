@@ -163,6 +163,7 @@ namespace Player
             else
             {
                 foreach (GameObject go in EngineHost.LiveObjects.Where(g => g.transform.parent == null && g.activeSelf)) Describe(go, 0, sb);
+                if (GUILayout.Drawn.Count > 0) sb.Append("OnGUI ").Append(string.Join(" ", GUILayout.Drawn)).Append('\n');
             }
             EngineHost.Out.Write(sb.ToString());
         }

@@ -2,6 +2,7 @@
  * The Splash scene (narration, chime, store notice and mute warning), the music bank and the
  * splash narration clips.
  */
+using System.Collections.Generic;
 using PalacePets.Audio;
 using PalacePets.Splash;
 using RenmeVia.Helpers.UI;
@@ -59,6 +60,7 @@ namespace Player.Scenes
             SplashAudioManager audio = B.Go<SplashAudioManager>("SplashAudioManager");
             AudioBank ui = B.Go<AudioBank>("UIBank", audio.transform);
             ui.SFX = new[] { B.Clip("chime", 1.5f) };
+            B.Set(ui, "clips", new List<AudioClipModel> { new AudioClipModel { Key = "TapSFX", Clip = B.Clip("TapSFX", 0.3f) } });
             B.Set(audio, "uiBank", ui);
 
             WarningPopupController warnings = B.Go<WarningPopupController>("WarningPopupController");

@@ -57,10 +57,10 @@ namespace PalacePets.Audio
 
         private void Update()
         {
-            // Calls LoadPetSelect on every frame until the scene changes, since the flag is never
-            // cleared.
+            // The flag is cleared so LoadPetSelect is called once when the snipe closes.
             if(isLargeSnipeOpen && !CrossPromoSnipesController.Instance.IsLargeSnipeOpen)
             {
+                isLargeSnipeOpen = false;
                 SceneRelay.Instance.LoadPetSelect();
             }
         }

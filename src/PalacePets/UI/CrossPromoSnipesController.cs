@@ -211,6 +211,7 @@ namespace PalacePets.UI
             }
 
             LazyLoadPopupController();
+            this.popupController.OpenPersistentPopup(this.smallSnipe.gameObject);
 
             // add listener for small interstital
             this.smallSnipe.OnClickEnd.AddListener(

@@ -73,12 +73,12 @@ namespace RenmeVia.Helpers.Localization
         }
 
         /// <summary>
-        /// Case-insensitive substring test on the English name first, then on the language code.
+        /// Case-insensitive: the English name must equal the value, the language code contain it.
         /// Null fields are skipped.
         /// </summary>
         private bool FilterSmartCultures(SmartCultureInfo sc, string language)
         {
-            if (sc.englishName !=null && sc.englishName.ToLowerInvariant().Contains(language.ToLowerInvariant()))
+            if (sc.englishName !=null && sc.englishName.ToLowerInvariant() == language.ToLowerInvariant())
             {
                 return true;
             }
