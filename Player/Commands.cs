@@ -159,7 +159,12 @@ namespace Player
         public static void Show(GameObject root)
         {
             var sb = new StringBuilder();
-            if (root != null) Describe(root, 0, sb);
+            if (root != null)
+            {
+                Describe(root, 0, sb);
+                Vector3 at = root.transform.position;
+                sb.Insert(sb.ToString().IndexOf('\n'), string.Format(CultureInfo.InvariantCulture, " at ({0:0.##}, {1:0.##})", at.x, at.y));
+            }
             else
             {
                 foreach (GameObject go in EngineHost.LiveObjects.Where(g => g.transform.parent == null && g.activeSelf)) Describe(go, 0, sb);
@@ -188,7 +193,8 @@ namespace Player
             {
                 case Text t: return "text=\"" + t.text.Replace("\n", "\\n") + "\"";
                 case Image i: return i.overrideSprite != null ? "sprite=" + i.overrideSprite.name : null;
-                case RawImage r: return r.texture != null ? "texture=" + r.texture.name : null;
+                case RawImage r: return r.texture != null ? "texture=" + (!string.IsNullOrEmpty(r.texture.name) ? r.texture.name : r.texture.width + "x" + r.texture.height) : null;
+                case ParticleSystem p: return p.isPlaying ? "[particles]" : null;
                 case SpriteRenderer s: return s.sprite != null ? "sprite=" + s.sprite.name : "sprite=none";
                 case Animator a: return "animator=" + a.Describe();
                 case Toggle tg: return "isOn=" + tg.isOn;

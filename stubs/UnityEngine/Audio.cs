@@ -42,7 +42,7 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop;
+        private bool m_Loop;
         public bool playOnAwake = true;
         public float volume = 1f;
         public float pitch = 1f;
@@ -53,6 +53,17 @@ namespace UnityEngine
         [NonSerialized] private bool playing;
         [NonSerialized] private float startedAt;
         [NonSerialized] private AudioClip playingClip;
+
+        /// <summary>Turned off while playing, the clip plays on to the end of its current cycle.</summary>
+        public bool loop
+        {
+            get { return m_Loop; }
+            set
+            {
+                if (m_Loop && !value && playing && playingClip != null && Time.time > startedAt) startedAt = Time.time - (Time.time - startedAt) % playingClip.length;
+                m_Loop = value;
+            }
+        }
 
         public bool isPlaying
         {

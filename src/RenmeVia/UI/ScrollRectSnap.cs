@@ -179,6 +179,8 @@ namespace RenmeVia.UI
 
         public void ScrollToIndex(int index, bool instant)
         {
+            // Items added this frame are laid out first, so their centres are where they will be.
+            Canvas.ForceUpdateCanvases();
             List<float> centres = ItemCentres();
             if (centres.Count == 0)
             {
