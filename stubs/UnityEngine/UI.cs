@@ -120,7 +120,9 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Lays text out with fixed advances (half the size for Latin letters, the full
-    /// size for CJK), wrapping at spaces; four vertices a character.</summary>
+    /// size for CJK), wrapping at spaces; four vertices a character. With rich text, tags take
+    /// no room (zero-width vertices) and &lt;size=N&gt; sets the size of what it encloses;
+    /// a line is as tall as its largest glyph.</summary>
     public class TextGenerator
     {
         public IList<UIVertex> verts { get; private set; } = new List<UIVertex>();
@@ -141,9 +143,41 @@ namespace UnityEngine.UI
 
         internal static float LineHeight(int size, float spacing) { return size * 1.15f * spacing; }
 
+        private static readonly System.Text.RegularExpressions.Regex Tag = new System.Text.RegularExpressions.Regex(@"\G<(/?[bi]|size=\d+|/size|color=#?\w+|/color)>");
+
+        /// <summary>Each character's size and advance; rich-text tags get none.</summary>
+        internal static float[] Measure(string text, int size, bool rich, out int[] sizes)
+        {
+            var adv = new float[text.Length];
+            sizes = new int[text.Length];
+            var open = new Stack<int>();
+            int current = size;
+            for (int i = 0; i < text.Length; i++)
+            {
+                System.Text.RegularExpressions.Match m = rich && text[i] == '<' ? Tag.Match(text, i) : null;
+                if (m != null && m.Success)
+                {
+                    string tag = m.Groups[1].Value;
+                    if (tag.StartsWith("size=")) { open.Push(current); current = int.Parse(tag.Substring(5)); }
+                    else if (tag == "/size" && open.Count > 0) current = open.Pop();
+                    for (int j = i; j < i + m.Length; j++) sizes[j] = current;
+                    i += m.Length - 1;
+                    continue;
+                }
+                sizes[i] = current;
+                adv[i] = Advance(text[i], current);
+            }
+            return adv;
+        }
+
+        internal static List<int> Break(string text, int size, float width, bool wrap)
+        {
+            return Break(text, Measure(text, size, false, out int[] sizes), width, wrap);
+        }
+
         /// <summary>Breaks text into lines no wider than width (when wrap); returns the start
         /// index of each line.</summary>
-        internal static List<int> Break(string text, int size, float width, bool wrap)
+        internal static List<int> Break(string text, float[] advances, float width, bool wrap)
         {
             var starts = new List<int> { 0 };
             float x = 0f;
@@ -158,14 +192,14 @@ namespace UnityEngine.UI
                     lastSpace = -1;
                     continue;
                 }
-                float adv = Advance(c, size);
+                float adv = advances[i];
                 if (wrap && x + adv > width && x > 0f && c != ' ')
                 {
                     int start = starts[starts.Count - 1];
                     int breakAt = lastSpace >= start ? lastSpace + 1 : i;
                     starts.Add(breakAt);
                     x = 0f;
-                    for (int j = breakAt; j < i; j++) x += Advance(text[j], size);
+                    for (int j = breakAt; j < i; j++) x += advances[j];
                     lastSpace = -1;
                 }
                 if (c == ' ') lastSpace = i;
@@ -174,45 +208,63 @@ namespace UnityEngine.UI
             return starts;
         }
 
+        /// <summary>The height of each line: its largest size, at least the text's own.</summary>
+        private static List<float> Heights(List<int> starts, int[] sizes, int size, float spacing)
+        {
+            var heights = new List<float>();
+            for (int li = 0; li < starts.Count; li++)
+            {
+                int end = li + 1 < starts.Count ? starts[li + 1] : sizes.Length;
+                int largest = size;
+                for (int i = starts[li]; i < end; i++) largest = Math.Max(largest, sizes[i]);
+                heights.Add(LineHeight(largest, spacing));
+            }
+            return heights;
+        }
+
         internal void Populate(Text t)
         {
             string text = t.text ?? "";
             Rect r = t.rectTransform != null ? t.rectTransform.rect : new Rect(0, 0, 100, 100);
             bool wrap = t.horizontalOverflow == HorizontalWrapMode.Wrap;
             int size = t.fontSize;
+            int[] sizes;
             if (t.resizeTextForBestFit)
             {
                 size = t.resizeTextMaxSize;
-                while (size > t.resizeTextMinSize && Break(text, size, r.width, wrap).Count * LineHeight(size, t.lineSpacing) > r.height) size--;
+                while (size > t.resizeTextMinSize && Heights(Break(text, Measure(text, size, t.supportRichText, out sizes), r.width, wrap), sizes, size, t.lineSpacing).Sum() > r.height) size--;
             }
             fontSizeUsedForBestFit = size;
             float scale = t.canvas != null ? t.canvas.scaleFactor : 1f;
-            List<int> starts = Break(text, size, r.width, wrap);
-            float lineHeight = LineHeight(size, t.lineSpacing);
-            float blockHeight = starts.Count * lineHeight;
+            float[] advances = Measure(text, size, t.supportRichText, out sizes);
+            List<int> starts = Break(text, advances, r.width, wrap);
+            List<float> heights = Heights(starts, sizes, size, t.lineSpacing);
+            float blockHeight = heights.Sum();
             int anchor = (int)t.alignment;
             float top = anchor / 3 == 0 ? r.yMax : anchor / 3 == 1 ? r.center.y + blockHeight / 2f : r.yMin + blockHeight;
             var v = new List<UIVertex>();
             var l = new List<UILineInfo>();
             var ch = new List<UICharInfo>();
+            float y = top;
             for (int li = 0; li < starts.Count; li++)
             {
                 int end = li + 1 < starts.Count ? starts[li + 1] : text.Length;
                 float lineWidth = 0f;
-                for (int i = starts[li]; i < end; i++) lineWidth += Advance(text[i], size);
+                for (int i = starts[li]; i < end; i++) lineWidth += advances[i];
                 float x = anchor % 3 == 0 ? r.xMin : anchor % 3 == 1 ? r.center.x - lineWidth / 2f : r.xMax - lineWidth;
-                float y = top - li * lineHeight;
-                l.Add(new UILineInfo { startCharIdx = starts[li], height = (int)lineHeight, topY = y * scale });
+                float baseline = y - heights[li] / (1.15f * t.lineSpacing);
+                l.Add(new UILineInfo { startCharIdx = starts[li], height = (int)heights[li], topY = y * scale });
                 for (int i = starts[li]; i < end; i++)
                 {
-                    float adv = Advance(text[i], size);
+                    float adv = advances[i];
                     ch.Add(new UICharInfo { cursorPos = new Vector2(x, y) * scale, charWidth = adv * scale });
-                    v.Add(new UIVertex { position = new Vector3(x, y - size, 0f) * scale });
-                    v.Add(new UIVertex { position = new Vector3(x, y, 0f) * scale });
-                    v.Add(new UIVertex { position = new Vector3(x + adv, y, 0f) * scale });
-                    v.Add(new UIVertex { position = new Vector3(x + adv, y - size, 0f) * scale });
+                    v.Add(new UIVertex { position = new Vector3(x, baseline, 0f) * scale });
+                    v.Add(new UIVertex { position = new Vector3(x, baseline + sizes[i], 0f) * scale });
+                    v.Add(new UIVertex { position = new Vector3(x + adv, baseline + sizes[i], 0f) * scale });
+                    v.Add(new UIVertex { position = new Vector3(x + adv, baseline, 0f) * scale });
                     x += adv;
                 }
+                y -= heights[li];
             }
             verts = v;
             lines = l;
