@@ -114,9 +114,24 @@ namespace Player
             return new PointerEventData(EventSystem.current) { position = at, pressPosition = at, pointerPress = go };
         }
 
+        /// <summary>Whether a pointer can reach the object: the scene's EventSystem, where it has
+        /// one, is on, and a UI object lies on the screen.</summary>
+        private static bool Reachable(GameObject go)
+        {
+            string why = null;
+            if (EngineHost.LiveObjects.Any(g => g.GetComponent<EventSystem>() != null && !g.GetComponent<EventSystem>().isActiveAndEnabled)) why = "input is off";
+            Vector2 at = ScreenPoint(go);
+            if (why == null && go.transform is RectTransform && (at.x < 0 || at.y < 0 || at.x > Screen.width || at.y > Screen.height)) why = "off the screen";
+            if (why == null) return true;
+            EngineHost.Print("player", EngineHost.PathOf(go) + ": " + why);
+            EngineHost.Frame();
+            return false;
+        }
+
         public static void Tap(GameObject go)
         {
             EngineHost.Print("tap", EngineHost.PathOf(go));
+            if (!Reachable(go)) return;
             PointerEventData e = Pointer(go);
             Input.SetMousePosition(e.position);
             ExecuteEvents.ExecuteHierarchy(go, e, ExecuteEvents.pointerDownHandler);
@@ -129,6 +144,7 @@ namespace Player
         public static void Drag(GameObject go, float dx, float dy)
         {
             EngineHost.Print("drag", EngineHost.PathOf(go) + " by " + dx + "," + dy);
+            if (!Reachable(go)) return;
             PointerEventData e = Pointer(go);
             Vector2 start = e.position;
             GameObject handler = ExecuteEvents.GetEventHandler<IDragHandler>(go) ?? go;

@@ -48,6 +48,7 @@ namespace UnityEngine
 
         private static Object CloneAsset(Object original)
         {
+            if (original is Material material) return new Material(material) { name = material.name + "(Clone)" };
             var copy = (Object)Activator.CreateInstance(original.GetType(), true);
             CopyFields(original, copy, original.GetType(), new Dictionary<object, object>(ReferenceEqualityComparer.Instance), 0);
             copy.name = original.name + "(Clone)";

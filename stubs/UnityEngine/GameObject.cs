@@ -75,6 +75,14 @@ namespace UnityEngine
             }
             var c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = this;
+            // As the serializer does, a serialized UnityEvent field is never left null.
+            for (Type t = type; t != null && t != typeof(Component); t = t.BaseType)
+            {
+                foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && f.GetValue(c) == null && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+                }
+            }
             m_Components.Add(c);
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
