@@ -39,6 +39,7 @@ namespace Android
         public void InitAMPS(string appName, string version, string language, string deviceModel, string screenSize, string quality, string storagePath, bool wifiOnly, int maxDownloads, bool debug)
         {
             this.storagePath = storagePath;
+            downloads.Clear();
             Directory.CreateDirectory(storagePath);
             ready = true;
             EngineHost.Print("amps", "initialized " + appName + " " + version + " (" + language + ") at " + storagePath);
