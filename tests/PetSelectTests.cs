@@ -59,6 +59,9 @@ namespace Tests
                 Assert.Equal(3, MultiplePetController.Instance.CurrentPetIndex);
                 Assert.Equal("bu", GameManager.Instance.CurrentPet.Identifier);
                 Assert.Equal(bu, background.color);
+                Material window = s.Find<Image>("PetSelectCanvas/CastleWindow").material;
+                Assert.Equal("bu_castle", window.GetTexture("_LowerCastleTex").name);
+                Assert.Equal(1f, window.color.a);
                 Assert.Equal(new[] { null, "bm", "pu", "bu", "te", "tr", null, null }, Loaded());
                 Assert.Equal(1f, s.Find<Image>("bu_select_l(Clone)/Label").color.a);
                 Assert.Equal(0f, s.Find<Image>("pu_select_u(Clone)/Label").color.a);
