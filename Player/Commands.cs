@@ -175,7 +175,12 @@ namespace Player
         public static void Show(GameObject root)
         {
             var sb = new StringBuilder();
-            if (root != null) Describe(root, 0, sb);
+            if (root != null)
+            {
+                Describe(root, 0, sb);
+                // The object asked for also tells where it lies in its parent.
+                if (root.transform is RectTransform rt) sb.Insert(sb.ToString().IndexOf('\n'), " at " + rt.anchoredPosition + " size " + rt.sizeDelta);
+            }
             else
             {
                 foreach (GameObject go in EngineHost.LiveObjects.Where(g => g.transform.parent == null && g.activeSelf)) Describe(go, 0, sb);
@@ -202,7 +207,7 @@ namespace Player
         {
             switch (c)
             {
-                case Text t: return "text=\"" + t.text.Replace("\n", "\\n") + "\"";
+                case Text t when t.enabled: return "text=\"" + t.text.Replace("\n", "\\n") + "\"";
                 case Image i: return i.overrideSprite != null ? "sprite=" + i.overrideSprite.name : null;
                 case RawImage r: return r.texture != null ? "texture=" + r.texture.name : null;
                 case SpriteRenderer s: return s.sprite != null ? "sprite=" + s.sprite.name : "sprite=none";

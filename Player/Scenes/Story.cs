@@ -178,7 +178,6 @@ namespace Player.Scenes
             ParticleSystem system = particles.GetComponent<ParticleSystem>();
             system.playOnAwake = false;
             system.loop = false;
-            audio.OnNarrationEnd = new UnityEngine.Events.UnityEvent();
             audio.OnNarrationEnd.AddPersistentListener(new System.Action(particles.OnPageNarrationEnded));
 
             B.Set(controller, "dropLetter", drop);
