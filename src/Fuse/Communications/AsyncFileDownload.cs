@@ -151,7 +151,7 @@ namespace Fuse.Communications
             int totalBytesDownloaded = 0;
             using (Stream stream = HTTPResponse.GetResponseStream())
             {
-                stream.ReadTimeout = DATASTREAM_TIMEOUT;
+                if (stream.CanTimeout) stream.ReadTimeout = DATASTREAM_TIMEOUT; // this runtime's HTTP response stream has no read timeout
                 totalBytesDownloaded = ReadDataStream(url, savePath, stream, contentLength, startBytes);
             }
 

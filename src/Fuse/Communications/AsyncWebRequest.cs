@@ -160,10 +160,8 @@ namespace Fuse.Communications
         {
             _webRequestThread = new Thread(start);
             _webRequestThread.Priority = threadPriority;
-            _webRequestThread.Start();
-            // Set after Start, so for a short moment the thread runs while IsThreadRunning is
-            // still false.
             _threadRunning = true;
+            _webRequestThread.Start();
         }
         //End of function StartWebRequestThread...
 

@@ -22,7 +22,7 @@ namespace RenmeVia.Helpers.Logic
 	    /// </summary>
 	    public bool GetTrigger(float value) {
 			if (isOn) {
-		    		isOn = value <= offValue;
+		    		isOn = value > offValue;
 			} else {
 		    		isOn = value >= onValue;
 			}

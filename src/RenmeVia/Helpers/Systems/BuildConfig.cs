@@ -220,6 +220,7 @@ namespace RenmeVia.Helpers.Systems
 			AMPSAssetsScreenSize		= null;
 			AMPSAssetsHighQuality		= true;
 			AMPSUseWifiOnly				= false;
+			AMPSMaxConcurrentDownloads	= 1;
 			AMPSDebug					= false;
 			DisableBitcode				= true;
 			DisableDSYM					= true;
