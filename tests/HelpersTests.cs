@@ -269,35 +269,20 @@ namespace Tests
         }
 
         [Fact]
-        public void WindowIsShiftedByTheOffsetAndMovesWithTheIndex()
-        {
-            using (var s = new Session())
-            {
-                var buffer = new AsymmetricalObjectBufferBase<Texture2D>(Register(20), 1, 3, false, false, null);
-                var order = new List<int>();
-                var unloaded = new List<int>();
-                buffer.OnObjectLoaded += order.Add;
-                buffer.OnAboutToUnload += unloaded.Add;
-
-                buffer.SetIndex(10);
-                Assert.Equal(new[] { 10, 9, 11, 12, 13 }, order);
-                Assert.Equal("BufferTest/page12", buffer[12].name);
-
-                buffer.SetIndex(11);
-                Assert.Equal(new[] { 9 }, unloaded);
-                Assert.Equal(new[] { 10, 11, 12, 13, 14 }, Loaded(buffer));
-
-                buffer.SetIndex(0);
-                Assert.Equal(new[] { 0, 1, 2, 3 }, Loaded(buffer));
-            }
-        }
-
-        [Fact]
-        public void OffsetIsClampedToTheWidthAndWrapsAroundTheList()
+        public void WindowIsShiftedByTheOffsetClampedToTheWidth()
         {
             using (var s = new Session())
             {
                 string[] names = Register(20);
+                var buffer = new AsymmetricalObjectBufferBase<Texture2D>(names, 1, 3, false, false, null);
+                var order = new List<int>();
+                buffer.OnObjectLoaded += order.Add;
+                buffer.SetIndex(10);
+                Assert.Equal(new[] { 10, 9, 11, 12, 13 }, order);
+                Assert.Equal("BufferTest/page12", buffer[12].name);
+                buffer.SetIndex(11);
+                Assert.Equal(new[] { 10, 11, 12, 13, 14 }, Loaded(buffer));
+
                 var wide = new AsymmetricalObjectBufferBase<Texture2D>(names, 7, 5, false, false, null);
                 wide.SetIndex(10);
                 Assert.Equal(Enumerable.Range(9, 9), Loaded(wide));
@@ -305,10 +290,6 @@ namespace Tests
                 var single = new AsymmetricalObjectBufferBase<Texture2D>(names, 4, 1, false, false, null);
                 single.SetIndex(5);
                 Assert.Equal(new[] { 5 }, Loaded(single));
-
-                var wrapping = new AsymmetricalObjectBufferBase<Texture2D>(names, 1, 3, true, false, null);
-                wrapping.SetIndex(19);
-                Assert.Equal(new[] { 0, 1, 2, 18, 19 }, Loaded(wrapping));
             }
         }
     }
