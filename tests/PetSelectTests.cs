@@ -19,8 +19,6 @@ namespace Tests
         /// <summary>A start that has passed Splash and stands on PetSelect.</summary>
         internal static Session AtPetSelect(params string[] args)
         {
-            // A new process starts with the scene names as they are first set.
-            typeof(SceneManager).GetField("loadedSceneName", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, SceneManager.SplashSceneName);
             var s = new Session(args);
             for (int i = 0; i < 20 && !s.Output.Contains("[scene] loading PetSelect"); i++) s.Do("wait 1");
             s.Do("wait 0.5");

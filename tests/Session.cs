@@ -19,8 +19,17 @@ namespace Tests
 
         public Session(params string[] args) : this(NewFolder(), args, 0) { }
 
+        /// <summary>The game's static fields as a new process has them, restored at every start.</summary>
+        private static readonly (System.Reflection.FieldInfo, object)[] freshStatics = typeof(PalacePets.Management.GameManager).Assembly.GetTypes()
+            .Where(t => !t.IsGenericTypeDefinition)
+            .SelectMany(t => t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+            .Where(f => !f.IsLiteral && !f.IsInitOnly)
+            .Select(f => (f, f.GetValue(null)))
+            .ToArray();
+
         private Session(string data, string[] args, int unused)
         {
+            foreach (var (field, value) in freshStatics) field.SetValue(null, value);
             Data = data;
             EngineHost.Out = output;
             Player.Program.Start(new[] { "--data", Data, "--quiet" }.Concat(args).ToArray());
