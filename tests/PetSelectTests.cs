@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using PalacePets.Loading;
 using PalacePets.Management;
 using PalacePets.Pets;
