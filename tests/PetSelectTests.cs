@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using PalacePets.Loading;
 using PalacePets.Management;
 using PalacePets.Pets;
@@ -19,8 +18,6 @@ namespace Tests
         /// <summary>A start that has passed Splash and stands on PetSelect.</summary>
         internal static Session AtPetSelect(params string[] args)
         {
-            // A new process starts with the scene names as they are first set.
-            typeof(SceneManager).GetField("loadedSceneName", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, SceneManager.SplashSceneName);
             var s = new Session(args);
             for (int i = 0; i < 20 && !s.Output.Contains("[scene] loading PetSelect"); i++) s.Do("wait 1");
             s.Do("wait 0.5");
