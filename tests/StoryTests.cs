@@ -65,6 +65,14 @@ namespace Tests
                 Assert.Contains("play pu_en_voice on DX", mouth);
                 Assert.Contains("animator=talk", mouth);
                 Assert.Contains("animator=Idle", s.Do("wait 2", "show Mouth"));
+                Animator eyes = s.Find<Animator>("Eyes");
+                bool blinked = false;
+                for (int i = 0; i < 50 && !blinked; i++)
+                {
+                    s.Do("wait 0.1");
+                    blinked = eyes.GetCurrentAnimatorStateInfo(0).IsName("blink");
+                }
+                Assert.True(blinked);
 
                 float castleWidth = s.Find<RectTransform>("Castle").sizeDelta.x;
                 string turned = s.Do("tap NextButton", "wait 0.5");

@@ -149,7 +149,6 @@ namespace Player.Scenes
             RectTransform storyPage = B.Fill(B.Ui("StoryPage", canvas.transform));
             Text page = B.Text("PageText", storyPage, "", 1520, 360, -760, -540);
             page.rectTransform.pivot = Vector2.zero;
-            page.color = Color.black;
             Text dropCapital = B.Text("DropCapital", page.transform, "", 200, 200, 0, 0);
             dropCapital.fontSize = 160;
             dropCapital.rectTransform.pivot = new Vector2(0f, 1f);
