@@ -39,6 +39,12 @@ namespace Prime31
         /// says otherwise.</summary>
         internal static Func<string, bool> s_Pays = productId => false;
 
+        /// <summary>Raised once a restore has handed back every purchase it found.</summary>
+        public static event Action restoreTransactionsFinishedEvent;
+
+        /// <summary>Raised when a restore cannot reach the store.</summary>
+        public static event Action<string> restoreTransactionsFailedEvent;
+
         public static List<GooglePurchase> androidPurchasedItems { get; } = new List<GooglePurchase>();
 
         public static void init(string androidPublicKey) { EngineHost.Print("billing", "initialized"); }
@@ -74,10 +80,16 @@ namespace Prime31
         public static void restoreCompletedTransactions(Action<string> completionHandler)
         {
             EngineHost.Print("billing", "restore");
+            if (Application.internetReachability == NetworkReachability.NotReachable)
+            {
+                EngineHost.Later(() => restoreTransactionsFailedEvent?.Invoke("The store could not be reached"));
+                return;
+            }
             foreach (GooglePurchase p in androidPurchasedItems.ToArray())
             {
                 EngineHost.Later(() => completionHandler?.Invoke(p.productId));
             }
+            EngineHost.Later(() => restoreTransactionsFinishedEvent?.Invoke());
         }
     }
 }

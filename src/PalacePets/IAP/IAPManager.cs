@@ -161,9 +161,11 @@ namespace PalacePets.IAP
         }
         protected virtual void OnEnable()
         {
+            Prime31.IAP.restoreTransactionsFinishedEvent += OnRestoreComplete;
         }
         protected virtual void OnDisable()
         {
+            Prime31.IAP.restoreTransactionsFinishedEvent -= OnRestoreComplete;
         }
         /// <summary>
         /// Gets the item with the given name.

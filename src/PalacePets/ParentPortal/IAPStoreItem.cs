@@ -232,7 +232,7 @@ namespace PalacePets.ParentPortal
             // runs only once.
             if(hasWaitedAFrame && !hasCheckedForSpinner)
             {
-                if(OnScreen())
+                if(OnScreen() && image.NormalTexture==null)
                 {
                     loadingSpinner.SetActive(true);
                 }

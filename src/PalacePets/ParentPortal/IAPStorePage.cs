@@ -65,8 +65,9 @@ namespace PalacePets.ParentPortal
         {
             if (this.CheckCanBuy())
             {
-                // Only opens the spinner; nothing shown here starts a restore or closes it.
+                // The billing plugin's restore events close the spinner again.
                 Singleton<PopupController>.Instance.OpenPopup(this.spinnerPopup);
+                Singleton<IAPManager>.Instance.RestorePurchases(null);
             }
         }
 
@@ -140,6 +141,8 @@ namespace PalacePets.ParentPortal
         protected virtual void OnEnable()
         {
             _activeTimer = 0;
+            Prime31.IAP.restoreTransactionsFinishedEvent += OnRestoreComplete;
+            Prime31.IAP.restoreTransactionsFailedEvent += OnRestoreFailed;
             // Throws if LanguageManager has no instance here, unlike the check in OnDisable.
             if (currentLanguage != LanguageManager.Instance.CurrentlyLoadedCulture)
             {
@@ -158,6 +161,8 @@ namespace PalacePets.ParentPortal
         /// </summary>
         protected virtual void OnDisable()
         {
+            Prime31.IAP.restoreTransactionsFinishedEvent -= OnRestoreComplete;
+            Prime31.IAP.restoreTransactionsFailedEvent -= OnRestoreFailed;
             // Clears content when the language has changed
             if(LanguageManager.Instance != null && currentLanguage != LanguageManager.Instance.CurrentlyLoadedCulture)
             {

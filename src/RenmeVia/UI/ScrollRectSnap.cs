@@ -189,13 +189,11 @@ namespace RenmeVia.UI
             if (instant)
             {
                 CentreOn(centres[index]);
-                snapping = false;
             }
-            else
-            {
-                snapping = true;
-                snapVelocity = 0f;
-            }
+            // Snapping goes on after an instant move too, so that items laid out later in the
+            // frame (a list filled just now) still end up centred.
+            snapping = true;
+            snapVelocity = 0f;
             Select(index);
         }
 
