@@ -9,13 +9,14 @@ using PalacePets.ParentPortal;
 using PalacePets.Pets;
 using RenmeVia.Helpers.Systems;
 using RenmeVia.Helpers.UI;
+using RenmeVia.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
 {
-    /// <summary>The parent portal (J7), the pet store and its purchases (J8).</summary>
+    /// <summary>The parent gate (J6), the parent portal (J7), the pet store and its purchases (J8).</summary>
     public class ParentPortalTests
     {
         private static readonly FieldInfo Pays = typeof(Prime31.IAP).GetField("s_Pays", BindingFlags.NonPublic | BindingFlags.Static);
@@ -53,6 +54,29 @@ namespace Tests
         private static bool Unlocked(string id) { return PetSuite.Instance.GetPetByIdentifier(id).IsUnlocked; }
 
         private static bool Open(string path) { return Player.Commands.Find(path, true).activeSelf; }
+
+        [Fact]
+        public void TheParentGateShowsThreeDigitWordsAndOpensThePortalOnlyForThem()
+        {
+            using (Session s = PetSelectTests.AtPetSelect())
+            {
+                string[] words = { "zero", "one", "two", "three", "four", "five", "six", "seven", "eight", "nine" };
+                Func<int[]> digits = () => new[] { 1, 2, 3 }.Select(i => Array.IndexOf(words, s.Find<Text>("AgeGateWindow/Digit" + i).text)).ToArray();
+                s.Do("tap ParentButton");
+                int[] asked = digits();
+                Assert.Equal(3, asked.Where(d => d >= 0).Distinct().Count());
+                s.Do("tap Key" + (asked[0] + 1) % 10, "tap Key" + asked[1], "tap Key" + asked[2]);
+                Assert.False(Open("AgeGateWindow"));
+                Assert.DoesNotContain("loading ParentPortal", s.Output);
+
+                s.Do("tap ParentButton");
+                asked = digits();
+                Assert.Contains("play age_gate_button", s.Do(asked.Select(d => "tap Key" + d).ToArray()));
+                s.Do("wait 1.5");
+                Assert.Contains("[scene] loading ParentPortal", s.Output);
+                Assert.True(Open("StorePage"));
+            }
+        }
 
         [Fact]
         public void PortalCrossFadesItsPagesShowsTheVersionOpensWebViewsAndGoesHome()
@@ -116,12 +140,15 @@ namespace Tests
                 Assert.Equal(5, shown.Split("text=\"$2.99\"").Length - 1);
                 Assert.Equal("$9.99", s.Find<Text>("BuyAllButton/Price").text);
 
-                Player.Commands.Tap(Item("te").transform.Find("BuyButton").gameObject);
-                Assert.Contains("[billing] purchase com.renmevia.palacepets.te", s.Output);
+                Assert.Equal(4, s.Find<ScrollRectSnap>("Scroll").selectedIndex);
+                s.Do("drag Scroll 2960 0", "wait 0.5");
+                Assert.Equal(0, s.Find<ScrollRectSnap>("Scroll").selectedIndex);
+                Player.Commands.Tap(Item("bu").transform.Find("BuyButton").gameObject);
+                Assert.Contains("[billing] purchase com.renmevia.palacepets.bu", s.Output);
                 s.Do("wait 0.1");
                 Assert.True(Open("ErrorPopup"));
                 Assert.False(Open("SpinnerPopup"));
-                Assert.False(Unlocked("te"));
+                Assert.False(Unlocked("bu"));
 
                 s.Do("tap OkButton");
                 s.Find<IAPStorePage>("StorePage").RestorePurchases();
@@ -178,31 +205,31 @@ namespace Tests
                 using (Session s = Portal())
                 {
                     data = s.Data;
-                    Player.Commands.Tap(Item("te").transform.Find("BuyButton").gameObject);
+                    Player.Commands.Tap(Item("be").transform.Find("BuyButton").gameObject);
                     s.Do("wait 0.1");
-                    Assert.True(Unlocked("te"));
-                    Assert.False(Unlocked("tr"));
+                    Assert.True(Unlocked("be"));
+                    Assert.False(Unlocked("bl"));
                     Assert.Null(PopupController.Instance.CurrentPopUp);
-                    Assert.Equal("Play", Item("te").transform.Find("BuyButton/Label").GetComponent<Text>().text);
+                    Assert.Equal("Play", Item("be").transform.Find("BuyButton/Label").GetComponent<Text>().text);
                     string file = System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(Path.Combine(data, "purchases.dat")));
-                    Assert.DoesNotContain("\"te\"", file);
+                    Assert.DoesNotContain("\"be\"", file);
                     Assert.Equal(1, PlayerPrefs.GetInt("PETSLEGACYUPGRADED"));
 
-                    Player.Commands.Tap(Item("te").transform.Find("Image").gameObject);
-                    Assert.Equal("Teacup", ((MultiplePetSceneData)GameManager.Instance.SceneData).TargetPetName);
+                    Player.Commands.Tap(Item("be").transform.Find("Image").gameObject);
+                    Assert.Equal("Bella", ((MultiplePetSceneData)GameManager.Instance.SceneData).TargetPetName);
                     Assert.Contains("[scene] loading PetSelect", s.Do("wait 1"));
                 }
             });
             using (Session s = Session.At(data, "--scene", "ParentPortal"))
             {
                 s.Do("wait 1");
-                Assert.True(Unlocked("te"));
+                Assert.True(Unlocked("be"));
             }
             File.WriteAllBytes(Path.Combine(data, "purchases.dat"), new byte[] { 16 }.Concat(Enumerable.Range(1, 40).Select(i => (byte)i)).ToArray());
             using (Session s = Session.At(data))
             {
                 s.Do("wait 1");
-                Assert.False(Unlocked("te"));
+                Assert.False(Unlocked("be"));
                 Assert.Contains("Failed to decrypt purchase file.", s.Output);
             }
         }

@@ -1,10 +1,11 @@
 /*
- * The ParentPortal scene: the portal controller with its four pages (store, parent menu, help,
- * credits), its three nav bars, the popup mask and popups; the pet store (IAPStorePage with its
- * item prefabs, scroll snap, full-bundle price, restore button); the portal's audio and the home
- * button. URLs, store IDs and the selected colour come from Assets/Settings/ParentPortal.json.
- * The store images "store_pet_<key>-ipadhd" and "store_pet_<key>_selected-ipadhd" are Resources,
- * one pair per image key of the IAP items.
+ * The parent gate inside PetSelect's age-gate window, and the ParentPortal scene: the portal
+ * controller with its four pages (store, parent menu, help, credits), its three nav bars, the
+ * popup mask and popups; the pet store (IAPStorePage with its item prefabs, scroll snap,
+ * full-bundle price, restore button); the portal's audio and the home button. URLs, store IDs
+ * and the selected colour come from Assets/Settings/ParentPortal.json. The store images
+ * "store_pet_<key>-ipadhd" and "store_pet_<key>_selected-ipadhd" are Resources, one pair per
+ * image key of the IAP items.
  */
 using System;
 using System.Collections.Generic;
@@ -12,6 +13,7 @@ using System.IO;
 using System.Text.Json;
 using PalacePets.Audio;
 using PalacePets.ParentPortal;
+using PalacePets.PetSelect;
 using PalacePets.Relay;
 using PalacePets.UI;
 using RenmeVia.Helpers.Localization;
@@ -19,7 +21,6 @@ using RenmeVia.Helpers.ParentPortal;
 using RenmeVia.Helpers.UI;
 using RenmeVia.UI;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Player.Scenes
@@ -47,7 +48,6 @@ namespace Player.Scenes
         {
             B.Set(localized, "localizedKey", key);
             B.Set(localized, "lookUpOnStart", lookUpOnStart);
-            localized.LocalizationFinished = new UnityEvent();
             return localized;
         }
 
@@ -119,10 +119,7 @@ namespace Player.Scenes
                 IAPStoreItem item = go.AddComponent<IAPStoreItem>();
                 RawImage raw = B.Ui<RawImage>("Image", go.transform, width - 100, 700, 0, 100);
                 RawImageButton image = raw.gameObject.AddComponent<RawImageButton>();
-                image.OnClickEnd = new UnityEvent();
                 image.OnClickEnd.AddPersistentListener(new Action(item.OnClick));
-                image.OnClickStart = new UnityEvent();
-                image.OnTouchExited = new UnityEvent();
                 GameObject spinner = B.Image("Spinner", go.transform, 120, 120, 0, 100).gameObject;
                 spinner.SetActive(false);
                 Text nameText = B.Text("Name", go.transform, "", width - 100, 100, 0, -320);
@@ -235,6 +232,32 @@ namespace Player.Scenes
                 Button("CloseButton", c.Key.transform, "portal_close", -200, -250, close);
             }
             return p;
+        }
+
+        /// <summary>The age gate inside PetSelect's gate window: three digits as words, the typed
+        /// digits and a keypad of ten buttons.</summary>
+        public static AgeGate ParentGate(RectTransform window, PetSelectAudioManager audio)
+        {
+            AgeGate gate = window.gameObject.AddComponent<AgeGate>();
+            Label("Prompt", window, "portal_age_gate", 1000, 100, 0, 320);
+            var digits = new LocalizedText[3];
+            for (int i = 0; i < digits.Length; i++)
+            {
+                Text digit = B.Text("Digit" + (i + 1), window, "", 300, 100, -320 + 320 * i, 200);
+                digits[i] = Localize(digit.gameObject.AddComponent<LocalizedText>(), "", false);
+            }
+            B.Set(gate, "passwordTargets", digits);
+            B.Set(gate, "inputTextField", B.Text("Input", window, "", 600, 100, 0, 90));
+            RectTransform keypad = B.Ui("Keypad", window, 1000, 400, 0, -180);
+            for (int n = 0; n < 10; n++)
+            {
+                Button key = B.Button("Key" + n, keypad, new Action(audio.PlayAgeGateButton));
+                ((RectTransform)key.transform).anchoredPosition = new Vector2(-400 + 200 * (n % 5), n < 5 ? 100 : -100);
+                ((RectTransform)key.transform).sizeDelta = new Vector2(160, 160);
+                B.Text("Label", key.transform, n.ToString(), 160, 160);
+                B.On(key.onClick, new Action<int>(gate.AddNumber), n);
+            }
+            return gate;
         }
 
         [Scene("ParentPortal")]

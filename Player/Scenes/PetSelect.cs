@@ -137,8 +137,8 @@ namespace Player.Scenes
             mask.gameObject.AddComponent<Image>().color = new Color(0f, 0f, 0f, 0.6f);
             mask.gameObject.SetActive(false);
             B.Set(controller, "popUpMask", mask.gameObject);
-            // The age gate's keypad belongs to the parent-gate work; the controller only opens it.
-            B.Set(controller, "ageGateWindow", Window("AgeGateWindow", canvas.transform).gameObject);
+            RectTransform ageGate = Window("AgeGateWindow", canvas.transform);
+            B.Set(controller, "ageGateWindow", ageGate.gameObject);
             RectTransform locked = Window("LockedPetWindow", canvas.transform);
             Message(locked, "petselect_locked");
             At(B.Button("CloseButton", locked, new Action(controller.ClosePopUp)), 0, -250);
@@ -173,6 +173,7 @@ namespace Player.Scenes
                 new AudioClipModel { Key = "TapSFX", Clip = B.Clip("tap", 0.3f) }
             });
             B.Set(audio, "uiBank", ui);
+            ParentPortal.ParentGate(ageGate, audio);
 
             // Last, so that the canvas, the scroll and its layout stand when it builds.
             PetSelectLevelBuilder builder = B.Go<PetSelectLevelBuilder>("PetSelectLevelBuilder");
