@@ -13,29 +13,12 @@ using RenmeVia.Helpers.Loading;
 using RenmeVia.Helpers.Localization;
 using RenmeVia.UI;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Player.Scenes
 {
     public static class Gallery
     {
-        [Assets]
-        private static void Register()
-        {
-            // The pets' name lines GalleryAudioManager plays (the PetSelect voice bank).
-            foreach (string lang in new[] { "en", "ja" })
-            {
-                string code = lang;
-                Resources.Register(string.Format("PetSelect/Languages/{0}/{0}_PetSelect", code), () => B.Prefab(code + "_PetSelect", go =>
-                {
-                    PetSelectAudioBank bank = go.AddComponent<PetSelectAudioBank>();
-                    B.Set(bank, "petClips", Reveal.Ids.Select(id => B.Clip("name_" + id, 1.5f)).ToArray());
-                    bank.PetSelectVO = B.Clip("pet_select_" + code, 2f);
-                }));
-            }
-        }
-
         /// <summary>A wall with a picture frame, the pet's name tag and, on the front wall, two flower pots.</summary>
         private static GameObject Wall(string name, Texture frameTexture, bool flowerPots)
         {
@@ -48,7 +31,7 @@ namespace Player.Scenes
                 RawImage frame = B.Ui<RawImage>("Frame", rt, 900, 675, 0, 120);
                 frame.texture = frameTexture;
                 B.Set(wall, "frame", frame);
-                B.Text("NameTag", rt, "", 600, 100, 0, -330).gameObject.AddComponent<LocalizedText>().LocalizationFinished = new UnityEvent();
+                B.Text("NameTag", rt, "", 600, 100, 0, -330).gameObject.AddComponent<LocalizedText>();
                 if (flowerPots)
                 {
                     B.Set(wall, "leftFlowerPot", B.Image("LeftFlowerPot", rt, 220, 300, -700, -500));

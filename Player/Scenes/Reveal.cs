@@ -173,13 +173,8 @@ namespace Player.Scenes
             flashImage.color = new Color(1, 1, 1, 0);
             CameraFlash flash = flashImage.gameObject.AddComponent<CameraFlash>();
             B.Set(flash, "flashTime", 0.6f);
-            B.Set(flash, "atFlashMidpoint", new UnityEvent());
-            var finished = new UnityEvent();
-            finished.AddPersistentListener(new Action(builder.LoadGallery));
-            B.Set(flash, "finishedFlash", finished);
-            var taken = new UnityEvent();
-            taken.AddPersistentListener(new Action(flash.BeginFlash));
-            B.Set(screenshot, "postScreenshotEvent", taken);
+            ((UnityEvent)B.Get(flash, "finishedFlash")).AddPersistentListener(new Action(builder.LoadGallery));
+            ((UnityEvent)B.Get(screenshot, "postScreenshotEvent")).AddPersistentListener(new Action(flash.BeginFlash));
 
             Button gallery = B.Button("GalleryButton", root, new Action(screenshot.TakeScreenshot));
             gallery.GetComponent<RectTransform>().anchoredPosition = new Vector2(850, 600);
