@@ -93,10 +93,17 @@ namespace Player
                 string full = EngineHost.PathOf(go);
                 return full == path || full.EndsWith("/" + path);
             };
-            GameObject found = all.FirstOrDefault(go => go.activeInHierarchy && matches(go));
+            // Of several active matches, a tap or drag takes one that lies on the screen.
+            GameObject found = all.Where(go => go.activeInHierarchy && matches(go)).OrderBy(go => includeInactive || OnScreen(go) ? 0 : 1).FirstOrDefault();
             if (found == null && includeInactive) found = all.FirstOrDefault(matches);
             if (found == null) throw new ArgumentException("no " + (includeInactive ? "" : "active ") + "object " + path);
             return found;
+        }
+
+        private static bool OnScreen(GameObject go)
+        {
+            Vector2 at = ScreenPoint(go);
+            return !(go.transform is RectTransform) || (at.x >= 0 && at.y >= 0 && at.x <= Screen.width && at.y <= Screen.height);
         }
 
         /// <summary>Where an object is on the screen, in pixels.</summary>
