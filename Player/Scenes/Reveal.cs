@@ -74,9 +74,13 @@ namespace Player.Scenes
                 B.Set(color, "overrideColor", Hex("#7A4E8C"));
             }
 
-            RectTransform pedestal = B.Ui("pet_pedestal", root, 900, 1100, 0, -100);
-            B.Image("pedestal", pedestal, 900, 160, 0, -470, B.Sprite(id + "_pedestal_shiny", 900, 160));
-            Image pet = B.Image(id, pedestal, 700, 800, 0, 0, B.Sprite(id + "_reveal", 700, 800));
+            // Measured from its foot, as Decoration's pedestal is once PetAnimationController has
+            // set its pivot: accessory positions are kept relative to that point.
+            RectTransform pedestal = B.Ui("pet_pedestal", root, 900, 1200);
+            pedestal.pivot = new Vector2(0.5f, 0f);
+            pedestal.anchoredPosition = new Vector2(0, -600);
+            B.Image("pedestal", pedestal, 900, 160, 0, -520, B.Sprite(id + "_pedestal_shiny", 900, 160));
+            Image pet = B.Image(id, pedestal, 700, 800, 0, 40, B.Sprite(id + "_reveal", 700, 800));
             pet.gameObject.AddComponent<Animator>().runtimeAnimatorController = Idle();
 
             // Biscuit's set sprites came spelled "shinny"; ShinyPetTextures reads them as "shiny".
