@@ -152,6 +152,8 @@ namespace UnityEngine
                 if (layer >= 0 && i != layer) continue;
                 AnimatorStateDef s = Layers[i].states.FirstOrDefault(x => StringToHash(x.name) == stateNameHash);
                 if (s == null) continue;
+                // Without a time, a state that is already playing goes on rather than restarting.
+                if (float.IsNegativeInfinity(normalizedTime) && current[i] == s) return;
                 Enter(i, s, float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * s.length);
                 return;
             }

@@ -273,7 +273,7 @@ namespace UnityEngine
     [Serializable]
     public struct LayerMask
     {
-        private static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Pet", "Treat", "Accessory", "Tool" };
+        private static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Pet", "Treat", "Accessory", "Tool", "Soap", "Eyes" };
 
         public int value;
 
