@@ -227,7 +227,7 @@ namespace Player.Scenes
             SlideUpPanelManager tray = rt.gameObject.AddComponent<SlideUpPanelManager>();
             B.Set(tray, "upPos", 0);
             B.Set(tray, "downPos", -420);
-            B.Set(tray, "accessoryCancel", B.Ui("AccessoryCancel", rt, 2048, 10, 0, 420));
+            B.Set(tray, "accessoryCancel", B.Ui("AccessoryCancel", rt, 2048, 10, 0, 210));
 
             Button toolsTab = Tab("ToolsTab", pages[3].transform, 600, -600);
             toolsPanel = Panel("ToolsPanel", rt, toolsTab);

@@ -76,8 +76,10 @@ namespace PalacePets.Decoration
             distance = 0f;
             (AudioManager.Instance as DecorationAudioManager).PlayBrushUp();
 
-            // Clearing the controller ends the drag lock, so the next touch can pick a new part.
+            // Clearing the controller and the last touched part ends the drag lock, so the next
+            // touch can pick a part again, the same one too.
             animationController = null;
+            lastTouchedObject = null;
             (AudioManager.Instance as DecorationAudioManager).PlayRandomBrushReaction();
         }
 
