@@ -6,7 +6,6 @@
  * clippings, accessories). One world unit is one screen pixel, x 0 at the screen's centre.
  */
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using PalacePets.Audio;
 using PalacePets.Decoration;
@@ -73,6 +72,8 @@ namespace Player.Scenes
             Shampoo shampoo = Tool<Shampoo>("Shampoo", wash, -850, 150, pages[0], null, audio);
             Drops drops = Tool<Drops>("Shower", wash, -850, -150, pages[0], null, audio);
             Spray spray = Tool<Spray>("Mist", wash, -850, -450, pages[0], null, audio);
+            // The dryers blow the soap away (ToolManager.BlowAwaySoap), and leaving the wash page
+            // blows it all away, so they dry on the wash page with the tools that leave soap.
             DryHard dryHard = Tool<DryHard>("HardDryer", wash, 850, 150, pages[0], null, audio);
             DrySoft drySoft = Tool<DrySoft>("SoftDryer", wash, 850, -150, pages[0], null, audio);
             foreach (PlacementTool placer in new PlacementTool[] { soap, shampoo })
