@@ -31,8 +31,15 @@ namespace Tests
             return s;
         }
 
-        /// <summary>Swipes the pager on by one page (from a tool button, off the pet).</summary>
-        public static string NextPage(this Session s) { return s.Do("drag Soap -600 0", "wait 1"); }
+        /// <summary>Swipes the pager by one page, from a button of the page on screen (off the pet,
+        /// where the active tool would work).</summary>
+        public static string Swipe(this Session s, int pages = 1)
+        {
+            string handle = new[] { "Soap", "Brush", "FoodTab", "PresetsButton" }[DecorationScrollSnap.Instance.CurrentPanel];
+            return s.Do("drag " + handle + " " + (-600 * pages) + " 0", "wait 1");
+        }
+
+        public static string NextPage(this Session s) { return s.Swipe(); }
 
         public static string Layers(this Session s) { return s.Find<Animator>("pu_decoration(Clone)").Describe(); }
 
@@ -313,7 +320,7 @@ namespace Tests
                 Assert.Equal(0, Decorating.Count("Accessory(Clone)"));
 
                 // Swiping away and back closes the tray: the same drop now keeps the accessory.
-                s.Do("drag Soap 600 0", "wait 1");
+                s.Swipe(-1);
                 s.NextPage();
                 Assert.Equal(-420f, s.Find<RectTransform>("Tray").anchoredPosition.y);
                 Assert.Contains("play accessory_place", s.Do("drag Kept 0 -200", "drag Kept 0 -200"));
@@ -339,7 +346,7 @@ namespace Tests
                 Assert.Equal(new[] { "Set0", "Set1", "Set2", "none", "Set0" }, shown);
                 Assert.Equal("shiny_pu_set_0", PetAnimationController.Instance.GetShinySetSpriteName());
 
-                s.Do("drag Soap 600 0", "wait 1");
+                s.Swipe(-1);
                 Assert.Equal(0f, s.Find<Image>("AccessorySets/Set0").color.a);
                 Assert.False(s.Find<Transform>("DecorationCanvas/Accessories").gameObject.activeSelf);
                 s.NextPage();
