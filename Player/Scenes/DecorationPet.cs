@@ -43,6 +43,12 @@ namespace Player.Scenes
         public const int AccessoryCount = 4;
         public const int SetCount = 3;
 
+        /// <summary>The sprite of a pet's accessory set; Reveal's shiny one is "shiny_" + this.</summary>
+        public static string SetSprite(string id, int i) { return id + "_set_" + i; }
+
+        /// <summary>The sprite of a pet's accessory; Reveal's shiny one is "shiny_" + this.</summary>
+        public static string AccessorySprite(string id, int i) { return id + "_accessory_" + i; }
+
         [Assets]
         private static void Register()
         {
@@ -106,7 +112,7 @@ namespace Player.Scenes
             var setImages = new List<Transform>();
             for (int i = 0; i < SetCount; i++)
             {
-                Image set = B.Image("Set" + i, sets, 600, 500, 0, 200, B.Sprite(id + "_set_" + i, 600, 500));
+                Image set = B.Image("Set" + i, sets, 600, 500, 0, 200, B.Sprite(SetSprite(id, i), 600, 500));
                 set.gameObject.SetActive(false);
                 setImages.Add(set.transform);
             }
@@ -190,7 +196,7 @@ namespace Player.Scenes
         private static void Textures(PetTextures textures, string id)
         {
             B.Set(textures, "accessoryButtons", Enumerable.Range(0, AccessoryCount).Select(i => B.Sprite(id + "_accessory_button_" + i, 160, 160)).ToArray());
-            B.Set(textures, "accessories", Enumerable.Range(0, AccessoryCount).Select(i => B.Sprite(id + "_accessory_" + i, 200, 160)).ToArray());
+            B.Set(textures, "accessories", Enumerable.Range(0, AccessoryCount).Select(i => B.Sprite(AccessorySprite(id, i), 200, 160)).ToArray());
             TreatTypes type = Looks[id].treat;
             string treat = type.ToString().ToLower();
             B.Set(textures, "treatType", type);

@@ -19,16 +19,6 @@ namespace Player.Scenes
 {
     public static class Reveal
     {
-        public static readonly string[] Ids = { "bs", "bm", "pu", "bu", "te", "tr", "be", "bl" };
-        public const int SetCount = 3;
-        public const int AccessoryCount = 4;
-
-        /// <summary>The decoration sprite of a pet's accessory set; its shiny one is "shiny_" + this.</summary>
-        public static string SetSprite(string id, int i) { return id + "_set_" + i; }
-
-        /// <summary>The decoration sprite of a pet's accessory; its shiny one is "shiny_" + this.</summary>
-        public static string AccessorySprite(string id, int i) { return id + "_accessory_" + i; }
-
         /// <summary>Each pet's reveal background.</summary>
         private static readonly Dictionary<string, string> Backgrounds = new Dictionary<string, string>
         {
@@ -45,7 +35,7 @@ namespace Player.Scenes
         [Assets]
         private static void Register()
         {
-            foreach (string id in Ids) RegisterPet(id);
+            foreach (string id in DecorationPet.Ids) RegisterPet(id);
         }
 
         private static void RegisterPet(string id)
@@ -86,8 +76,8 @@ namespace Player.Scenes
             // Biscuit's set sprites came spelled "shinny"; ShinyPetTextures reads them as "shiny".
             string setPrefix = id == "bs" ? "shinny_" : "shiny_";
             ShinyPetTextures shiny = pedestal.gameObject.AddComponent<ShinyPetTextures>();
-            B.Set(shiny, "shinySets", Enumerable.Range(0, SetCount).Select(i => B.Sprite(setPrefix + SetSprite(id, i), 600, 500)).ToArray());
-            B.Set(shiny, "shinyAccessories", Enumerable.Range(0, AccessoryCount).Select(i => B.Sprite("shiny_" + AccessorySprite(id, i), 200, 160)).ToArray());
+            B.Set(shiny, "shinySets", Enumerable.Range(0, DecorationPet.SetCount).Select(i => B.Sprite(setPrefix + DecorationPet.SetSprite(id, i), 600, 500)).ToArray());
+            B.Set(shiny, "shinyAccessories", Enumerable.Range(0, DecorationPet.AccessoryCount).Select(i => B.Sprite("shiny_" + DecorationPet.AccessorySprite(id, i), 200, 160)).ToArray());
             return root.gameObject;
         }
 
