@@ -4,7 +4,6 @@
  * home and save buttons.
  */
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using PalacePets.Audio;
 using PalacePets.Gallery;
@@ -40,20 +39,12 @@ namespace Player.Scenes
             }, true);
         }
 
-        private static AudioBank Bank(string name, Transform parent, params AudioClip[] clips)
-        {
-            AudioBank bank = B.Go<AudioBank>(name, parent);
-            B.Set(bank, "clips", clips.Select(c => new AudioClipModel { Key = c.name, Clip = c }).ToList());
-            bank.SFX = clips;
-            return bank;
-        }
-
         [Scene("Gallery")]
         private static void Build()
         {
             B.Camera();
             GalleryAudioManager audio = B.Go<GalleryAudioManager>("GalleryAudioManager");
-            B.Set(audio, "uiBank", Bank("UIBank", audio.transform, B.Clip("SelectHome", 0.5f), B.Clip("CameraSFX", 0.5f), B.Clip("TapSFX", 0.3f)));
+            B.Set(audio, "uiBank", Reveal.Bank("UIBank", audio.transform, B.Clip("SelectHome", 0.5f), B.Clip("CameraSFX", 0.5f), B.Clip("TapSFX", 0.3f)));
 
             Canvas canvas = B.Canvas("GalleryCanvas");
             RectTransform root = (RectTransform)canvas.transform;

@@ -90,7 +90,8 @@ namespace Player.Scenes
             return controller;
         }
 
-        private static AudioBank Bank(string name, Transform parent, params AudioClip[] clips)
+        /// <summary>A bank of clips, each under its name.</summary>
+        internal static AudioBank Bank(string name, Transform parent, params AudioClip[] clips)
         {
             AudioBank bank = B.Go<AudioBank>(name, parent);
             B.Set(bank, "clips", clips.Select(c => new AudioClipModel { Key = c.name, Clip = c }).ToList());
@@ -102,6 +103,7 @@ namespace Player.Scenes
         private static void Build()
         {
             Camera camera = B.Camera();
+            // CameraFlash's timers need a TimerManager awake before it.
             if (!TimerManager.InstanceExists) B.Go<TimerManager>("TimerManager");
 
             RevealAudioManager audio = B.Go<RevealAudioManager>("RevealAudioManager");
@@ -110,7 +112,7 @@ namespace Player.Scenes
 
             Canvas canvas = B.Canvas("RevealCanvas");
             RectTransform root = (RectTransform)canvas.transform;
-            Image background = B.Image("Background", B.Fill(B.Ui("BackgroundRect", root)));
+            Image background = B.Fill(B.Ui("Background", root)).gameObject.AddComponent<Image>();
 
             // The princess and the pet come in while the camera zooms out.
             RevealZoom zoom = B.Fill(B.Ui("RevealZoom", root)).gameObject.AddComponent<RevealZoom>();
@@ -163,7 +165,7 @@ namespace Player.Scenes
             B.Set(screenshot, "screenshotRenderLayer", (LayerMask)LayerMask.GetMask("Default", "Pet", "Accessory"));
             B.Set(builder, "screenshotController", screenshot);
 
-            Image flashImage = B.Image("Flash", B.Fill(B.Ui("FlashRect", root)));
+            Image flashImage = B.Fill(B.Ui("Flash", root)).gameObject.AddComponent<Image>();
             flashImage.color = new Color(1, 1, 1, 0);
             CameraFlash flash = flashImage.gameObject.AddComponent<CameraFlash>();
             B.Set(flash, "flashTime", 0.6f);
