@@ -179,6 +179,8 @@ namespace RenmeVia.UI
 
         public void ScrollToIndex(int index, bool instant)
         {
+            // Items added this frame are laid out first, so their centres are where they will be.
+            Canvas.ForceUpdateCanvases();
             List<float> centres = ItemCentres();
             if (centres.Count == 0)
             {
@@ -189,13 +191,11 @@ namespace RenmeVia.UI
             if (instant)
             {
                 CentreOn(centres[index]);
-                snapping = false;
             }
-            else
-            {
-                snapping = true;
-                snapVelocity = 0f;
-            }
+            // Snapping goes on after an instant move too, so that items laid out later in the
+            // frame (a list filled just now) still end up centred.
+            snapping = true;
+            snapVelocity = 0f;
             Select(index);
         }
 
