@@ -60,7 +60,7 @@ namespace Tests
 
         internal static string[] Digits(Session s)
         {
-            return Enumerable.Range(0, 3).Select(i => Array.IndexOf(Words, s.Find<LocalizedText>("AgeGate/Digit" + i).LocalizedKey).ToString()).ToArray();
+            return Enumerable.Range(0, 3).Select(i => Array.IndexOf(Words, s.Find<LocalizedText>("SnipeAgeGate/Digit" + i).LocalizedKey).ToString()).ToArray();
         }
 
         private static bool Active(Session s, string path) { return Player.Commands.Find(path, true).activeInHierarchy; }
@@ -74,16 +74,16 @@ namespace Tests
                 Assert.True(Active(s, "SmallSnipe"));
                 s.Do("tap SmallSnipe");
                 Assert.False(Active(s, "SmallSnipe"));
-                Assert.True(Active(s, "LargeSnipe") && Active(s, "CrossPromoSnipes(Clone)/Overlay"));
+                Assert.True(Active(s, "LargeSnipe") && Active(s, "SnipeOverlay"));
                 Assert.Contains("[audio] play TapSFX", s.Do("tap LargeSnipe"));
-                Assert.True(Active(s, "AgeGate"));
-                foreach (string d in Digits(s)) s.Do("tap AgeGate/Key" + d);
-                Assert.False(Active(s, "AgeGate") || Active(s, "LargeSnipe"));
-                Assert.True(Active(s, "DisclaimerPopup"));
-                Assert.Equal("You are about to leave this app and open the store.", s.Find<Text>("DisclaimerPopup/Message").text);
+                Assert.True(Active(s, "SnipeAgeGate"));
+                foreach (string d in Digits(s)) s.Do("tap SnipeAgeGate/Key" + d);
+                Assert.False(Active(s, "SnipeAgeGate") || Active(s, "LargeSnipe"));
+                Assert.True(Active(s, "SnipeDisclaimer"));
+                Assert.Equal("You are about to leave this app and open the store.", s.Find<Text>("SnipeDisclaimer/Message").text);
                 Assert.DoesNotContain("loading PetSelect", s.Do("wait 6"));
-                Assert.Contains("[url] open market://details?id=", s.Do("tap ContinueButton"));
-                Assert.False(Active(s, "DisclaimerPopup") || Active(s, "CrossPromoSnipes(Clone)/Overlay"));
+                Assert.Contains("[url] open market://details?id=", s.Do("tap SnipeDisclaimer/ContinueButton"));
+                Assert.False(Active(s, "SnipeDisclaimer") || Active(s, "SnipeOverlay"));
                 Assert.Contains("[scene] loading PetSelect", s.Do("wait 2"));
             }
         }
@@ -95,20 +95,20 @@ namespace Tests
             {
                 EngineHost.LogDebug = true;
                 s.Do("wait 1", "tap SmallSnipe", "tap LargeSnipe");
-                foreach (string d in Digits(s)) s.Do("tap AgeGate/Key" + d);
+                foreach (string d in Digits(s)) s.Do("tap SnipeAgeGate/Key" + d);
                 Assert.Contains("System alert:  An internet connection is required. [OK]", s.Output);
-                Assert.False(Active(s, "DisclaimerPopup") || Active(s, "CrossPromoSnipes(Clone)/Overlay") || Active(s, "LargeSnipe"));
+                Assert.False(Active(s, "SnipeDisclaimer") || Active(s, "SnipeOverlay") || Active(s, "LargeSnipe"));
             }
             using (var s = new Session())
             {
                 s.Do("wait 1", "tap SmallSnipe", "tap LargeSnipe");
                 string[] right = Digits(s);
                 string wrong = Enumerable.Range(0, 10).Select(n => n.ToString()).First(n => !right.Contains(n));
-                s.Do("tap AgeGate/Key" + wrong, "tap AgeGate/Key" + wrong);
-                Assert.Equal(" " + wrong + "  " + wrong + " ", s.Find<Text>("AgeGate/Input").text);
-                s.Do("tap AgeGate/Key" + wrong);
-                Assert.False(Active(s, "LargeSnipe") || Active(s, "DisclaimerPopup"));
-                Assert.Equal("", s.Find<Text>("AgeGate/Input").text);
+                s.Do("tap SnipeAgeGate/Key" + wrong, "tap SnipeAgeGate/Key" + wrong);
+                Assert.Equal(" " + wrong + "  " + wrong + " ", s.Find<Text>("SnipeAgeGate/Input").text);
+                s.Do("tap SnipeAgeGate/Key" + wrong);
+                Assert.False(Active(s, "LargeSnipe") || Active(s, "SnipeDisclaimer"));
+                Assert.Equal("", s.Find<Text>("SnipeAgeGate/Input").text);
             }
         }
     }
@@ -121,22 +121,22 @@ namespace Tests
             using (var s = new Session("--scene", "PHTest"))
             {
                 s.Do("wait 2", "tap SmallSnipe", "tap LargeSnipe");
-                Text prompt = s.Find<Text>("AgeGate/Prompt");
-                foreach (string d in SnipesTests.Digits(s)) s.Do("tap AgeGate/Key" + d);
+                Text prompt = s.Find<Text>("SnipeAgeGate/Prompt");
+                foreach (string d in SnipesTests.Digits(s)) s.Do("tap SnipeAgeGate/Key" + d);
                 Assert.Contains("OnGUI Current Language:English [en] [ja]", s.Do("show"));
                 Font original = prompt.font;
                 s.Do("gui ja");
                 Assert.Equal("ja", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
                 Assert.Equal("保護者の方へ：この数字をタップしてください", prompt.text);
                 Assert.Equal("NotoSansCJKjp", prompt.font.name);
-                Assert.Equal("アプリを離れて、ストアを開きます。", s.Find<Text>("DisclaimerPopup/Message").text);
+                Assert.Equal("アプリを離れて、ストアを開きます。", s.Find<Text>("SnipeDisclaimer/Message").text);
                 Assert.Equal("インターネットへの接続が必要です。", s.Find<CrossPromoSnipesController>("CrossPromoSnipes(Clone)").GetComponents<LocalizedString>()[0].StringValue);
                 Assert.Equal("snipe_large_ja", s.Find<RawImage>("LargeSnipe").texture.name);
                 Assert.Equal("snipe_large_ja_down", s.Find<RawImageButton>("LargeSnipe").PressedTexture.name);
                 Assert.Equal("snipe_vo_ja", s.Find<LocalizedAudioClip>("LargeSnipe").AudioObject.name);
-                Assert.Equal("snipe_agegate_title_ja", s.Find<RawImage>("AgeGate/Title").texture.name);
-                Assert.Equal("snipe_disclaimer_title_ja", s.Find<Image>("DisclaimerPopup/Title").sprite.texture.name);
-                Assert.Equal("snipe_continue_ja_down", s.Find<Button>("ContinueButton").spriteState.pressedSprite.texture.name);
+                Assert.Equal("snipe_agegate_title_ja", s.Find<RawImage>("SnipeAgeGate/Title").texture.name);
+                Assert.Equal("snipe_disclaimer_title_ja", s.Find<Image>("SnipeDisclaimer/Title").sprite.texture.name);
+                Assert.Equal("snipe_continue_ja_down", s.Find<Button>("SnipeDisclaimer/ContinueButton").spriteState.pressedSprite.texture.name);
                 Assert.Contains("Current Language:Japanese", s.Do("wait 0.1", "show"));
                 s.Do("gui en");
                 Assert.Equal("Grown-ups only: tap these numbers", prompt.text);

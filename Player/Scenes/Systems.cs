@@ -11,7 +11,6 @@ using RenmeVia.Helpers.Systems;
 using RenmeVia.Helpers.UI;
 using RenmeVia.Helpers.Utilities;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Player.Scenes
@@ -47,36 +46,26 @@ namespace Player.Scenes
 
             StartUp.AndroidManagers.Add(B.Prefab("BackButtonManager", go =>
             {
-                go.AddComponent<AndroidBackButtonHandler>().onBackButtonPressed = new UnityEvent();
+                go.AddComponent<AndroidBackButtonHandler>();
                 go.AddComponent<HardwareBackButtonManager>();
             }));
             StartUp.AndroidManagers.Add(B.Prefab("AndroidStoragePermissionChecker",
                 go => Settings.Apply(go.AddComponent<AndroidStoragePermissionChecker>(), "AndroidStoragePermissionChecker")));
         }
 
-        /// <summary>A localized asset with its inspector event and key.</summary>
+        /// <summary>A localized asset with its key, as the inspector sets it.</summary>
         private static T Localize<T>(T asset, string key, bool lookUpOnStart = true) where T : LocalizedGameAsset
         {
-            asset.LocalizationFinished = new UnityEvent();
             asset.LocalizedKey = key;
             B.Set(asset, "lookUpOnStart", lookUpOnStart);
             return asset;
-        }
-
-        private static T WithEvents<T>(T button) where T : RawImageButton
-        {
-            button.OnClickStart = new UnityEvent();
-            button.OnClickEnd = new UnityEvent();
-            button.OnTouchExited = new UnityEvent();
-            B.Set(button, "setNativeOnStart", false);
-            return button;
         }
 
         private static RawImageButton SnipeButton(string name, Transform parent, string key, float w, float h, float x, float y)
         {
             RectTransform rt = B.Ui(name, parent, w, h, x, y);
             Localize(rt.gameObject.AddComponent<LocalizedRawImageButton>(), key);
-            return WithEvents(rt.GetComponent<RawImageButton>());
+            return B.Set(rt.GetComponent<RawImageButton>(), "setNativeOnStart", false);
         }
 
         /// <summary>The cross-promo snipes: the small snipe opens the large one, whose tap opens its
@@ -93,7 +82,7 @@ namespace Player.Scenes
             Action tapSound = snipes.PlayTapSFX;
             Transform root = go.transform;
 
-            Image overlay = B.Fill(B.Ui("Overlay", root)).gameObject.AddComponent<Image>();
+            Image overlay = B.Fill(B.Ui("SnipeOverlay", root)).gameObject.AddComponent<Image>();
             overlay.color = new Color(0, 0, 0, 0.6f);
             overlay.gameObject.SetActive(false);
             B.Set(snipes, "overlayImage", overlay);
@@ -116,7 +105,7 @@ namespace Player.Scenes
             large.gameObject.SetActive(false);
             B.Set(snipes, "largeSnipe", large);
 
-            RectTransform gate = B.Ui("AgeGate", large.transform, 1200, 900);
+            RectTransform gate = B.Ui("SnipeAgeGate", large.transform, 1200, 900);
             gate.gameObject.AddComponent<Image>();
             SnipesAgegate ageGate = gate.gameObject.AddComponent<SnipesAgegate>();
             Localize(B.Ui<LocalizedRawImage>("Title", gate, 800, 120, 0, 360), "snipe_agegate_title");
@@ -141,7 +130,7 @@ namespace Player.Scenes
             gate.gameObject.SetActive(false);
             B.Set(snipes, "ageGate", ageGate);
 
-            RectTransform disclaimer = B.Ui("DisclaimerPopup", root, 1200, 800);
+            RectTransform disclaimer = B.Ui("SnipeDisclaimer", root, 1200, 800);
             disclaimer.gameObject.AddComponent<Image>();
             Localize(B.Image("Title", disclaimer, 800, 120, 0, 300).gameObject.AddComponent<LocalizedTexture>(), "snipe_disclaimer_title");
             Localize(B.Text("Message", disclaimer, "", 1000, 300, 0, 80).gameObject.AddComponent<LocalizedText>(), "snipes_disclaimer");
