@@ -29,7 +29,7 @@ namespace Tests
             return s;
         }
 
-        private static Text Page(Session s) { return s.Find<Text>("StoryPage/PageText"); }
+        private static Text Page(Session s) { return s.Find<Text>("Page/PageText"); }
 
         private static string Lines(string output, string what) { return string.Join("\n", output.Split('\n').Where(l => l.Contains(what))); }
 
@@ -82,7 +82,7 @@ namespace Tests
                 Assert.Equal(LanguageManager.Instance.GetTextValue("pu_pg2"), page.text);
                 Assert.Contains("play pu_en_story_p2 on DX", turned);
                 Assert.True(s.Find<RectTransform>("PetLayer").anchoredPosition.x < 0);
-                Assert.DoesNotContain("DropCapital text=", s.Do("show StoryPage"));
+                Assert.DoesNotContain("DropCapital text=", s.Do("show Page"));
 
                 turned = s.Do("tap NextButton", "wait 6");
                 Assert.Equal(LanguageManager.Instance.GetTextValue("pu_pg3"), page.text);
@@ -122,7 +122,7 @@ namespace Tests
                 Assert.False(s.Find<Button>("PreviousButton").gameObject.activeSelf);
                 // Page 1 again: the drop capital and the padded body it was laid out with.
                 Assert.Equal(StoryController.Instance.PagesText[0], Page(s).text);
-                Assert.Contains("DropCapital text=\"P\"", s.Do("show StoryPage"));
+                Assert.Contains("DropCapital text=\"P\"", s.Do("show Page"));
                 Assert.Equal(new Vector2(rects[0].x, rects[0].y), page.anchoredPosition);
 
                 string home = s.Do("tap HomeButton", "wait 1");

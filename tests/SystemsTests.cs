@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using PalacePets.Reveal;
 using PalacePets.UI;
 using RenmeVia.Helpers;
 using RenmeVia.Helpers.Localization;
@@ -15,17 +16,22 @@ namespace Tests
     public class BackButtonTests
     {
         [Fact]
-        public void EscapeClosesTheSnipeThenGoesBackOneSceneAndQuitsOnPetSelect()
+        public void EscapeClosesSnipeOrPopupElseGoesBackOneSceneAndQuitsOnPetSelect()
         {
             using (var s = new Session())
             {
                 s.Do("wait 1", "tap SmallSnipe");
                 Assert.True(s.Find<RawImageButton>("LargeSnipe").gameObject.activeSelf);
-                s.Do("key escape");
+                Assert.DoesNotContain("[scene]", s.Do("key escape"));
                 Assert.False(s.Find<RawImageButton>("LargeSnipe").gameObject.activeSelf);
-                Assert.DoesNotContain("[app] quit", s.Do("wait 8"));
-                string back = s.Do("send SceneRelay(Clone) LoadStory", "wait 1", "key escape", "wait 1");
-                Assert.Contains("[scene] loading PetSelect", back);
+                for (int i = 0; i < 20 && !s.Output.Contains("[scene] loading PetSelect"); i++) s.Do("wait 1");
+                s.Do("wait 0.5", "tap pu_select_u(Clone)", "wait 4", "tap StyleButton", "wait 3");
+                Assert.Contains("[scene] loading Story", s.Do("key escape", "wait 3"));
+                Assert.Contains("[scene] loading PetSelect", s.Do("key escape", "wait 3"));
+                s.Do("drag PetScroll -600 0", "wait 1", "tap bu_select_l(Clone)", "wait 3");
+                Assert.True(Player.Commands.Find("LockedPetWindow", true).activeSelf);
+                Assert.DoesNotContain("[app] quit", s.Do("key escape"));
+                Assert.False(Player.Commands.Find("LockedPetWindow", true).activeSelf);
                 Assert.Contains("[app] quit", s.Do("key escape"));
                 Assert.True(EngineHost.QuitRequested);
             }
@@ -38,16 +44,15 @@ namespace Tests
             {
                 s.Do("wait 1");
                 Assert.DoesNotContain("[scene]", s.Do("key escape", "wait 0.5"));
-                s.Do("wait 8");
+                for (int i = 0; i < 20 && !s.Output.Contains("[scene] loading PetSelect"); i++) s.Do("wait 1");
                 var map = new[]
                 {
-                    Tuple.Create("LoadReveal", "Decoration"), Tuple.Create("LoadDecoration", "Story"), Tuple.Create("LoadStory", "PetSelect"),
-                    Tuple.Create("LoadGallery", "PetSelect"), Tuple.Create("LoadParentPortal", "PetSelect")
+                    Tuple.Create("LoadReveal", "Decoration"), Tuple.Create("LoadGallery", "PetSelect"), Tuple.Create("LoadParentPortal", "PetSelect")
                 };
                 foreach (var step in map)
                 {
                     s.Do("send SceneRelay(Clone) " + step.Item1, "wait 1");
-                    string back = s.Do("key escape", "wait 2");
+                    string back = s.Do("key escape", "wait 3");
                     Assert.Contains("[scene] loading " + step.Item2, back);
                 }
             }
@@ -115,6 +120,32 @@ namespace Tests
 
     public class LanguageTests
     {
+        [Fact]
+        public void ParentMenuMutesMusicAndSwitchesLanguageAndBothSurviveARestart()
+        {
+            string data = Session.NewFolder();
+            using (var s = Session.At(data, "--scene", "ParentPortal"))
+            {
+                s.Do("wait 3", "tap NavBar/ParentMenuButton", "wait 1");
+                Assert.Equal("For parents", s.Find<Text>("ParentMenuPage/Title").text);
+                string muted = s.Do("tap MusicSwitch");
+                Assert.Contains("[mixer] MainMixer MXVolume = -80", muted);
+                Assert.Contains("[mixer] MainMixer DXVolume = 0", muted);
+                Assert.Contains("[language] loaded Japanese", s.Do("tap JapaneseButton"));
+                Assert.Equal("保護者の方へ", s.Find<Text>("ParentMenuPage/Title").text);
+                Assert.Equal("音楽", s.Find<Text>("MusicSwitch/Label").text);
+            }
+            using (var s = Session.At(data))
+            {
+                for (int i = 0; i < 20 && !s.Output.Contains("[scene] loading PetSelect"); i++) s.Do("wait 1");
+                Assert.Contains("[mixer] MainMixer MXVolume = -80", s.Output);
+                Assert.Equal("ja", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+                string story = s.Do("wait 0.5", "tap pu_select_u(Clone)", "wait 4");
+                Assert.Contains("play pu_ja_story_p1 on DX", story);
+                Assert.StartsWith("<size=70>パ</size>ン", s.Find<Text>("Page/PageText").text);
+            }
+        }
+
         [Fact]
         public void DebugSwitcherChangesEveryLocalizedPartAndTheFont()
         {
@@ -192,6 +223,30 @@ namespace Tests
 
     public class TimerTests
     {
+        [Fact]
+        public void RevealsPhotoFlashFadesInAndOutOnTheManagersTimersThenOpensGallery()
+        {
+            using (var s = new Session())
+            {
+                RevealTests.OpenReveal(s, "pu", RevealTests.Dressed("pu"));
+                s.Do("wait 3");
+                Assert.Equal("TimerManager(Clone)", TimerManager.Instance.name);
+                Image flash = s.Find<Image>("RevealCanvas/Flash");
+                var alphas = new System.Collections.Generic.List<float>();
+                s.Do("tap GalleryButton");
+                for (int i = 0; i < 24 && !s.Output.Contains("loading Gallery"); i++)
+                {
+                    s.Do("wait 0.0333");
+                    alphas.Add(flash.color.a);
+                }
+                int top = alphas.IndexOf(alphas.Max());
+                Assert.True(alphas.Max() > 0.9f && top > 3 && top < alphas.Count - 3);
+                Assert.True(alphas.Take(top).Zip(alphas.Skip(1), (a, b) => b >= a).All(up => up));
+                Assert.Contains("[scene] loading Gallery", s.Output);
+                Assert.Equal(0f, alphas.Last());
+            }
+        }
+
         [Fact]
         public void TimerKindsFireOnceStopOrRepeat()
         {
@@ -279,6 +334,86 @@ namespace Tests
                 Assert.Contains("[billing] purchase com.renmevia.palacepets.te", s.Do("gui te", "wait 0.2"));
                 Assert.False(PalacePets.Pets.PetSuite.Instance.GetPetByIdentifier("te").IsUnlocked);
                 Assert.Contains("[billing] purchase com.renmevia.palacepets.bu", s.Do("gui bu", "wait 0.2"));
+            }
+        }
+    }
+
+    public class EditorAidTests
+    {
+        [Fact]
+        public void StoryAidsShowEachPagesReferenceAndSaveThePetCastleAndTextLayout()
+        {
+            using (Session s = PetSelectTests.AtPetSelect())
+            {
+                s.Do("tap pu_select_u(Clone)", "wait 4");
+                EngineHost.LogDebug = true;
+                Image reference = s.Find<Image>("ReferenceImage");
+                Assert.Equal("story_reference_p1", reference.sprite.name);
+                s.Do("send StoryPrefabSetupAid GoToPage2");
+                Assert.Equal("story_reference_p2", reference.sprite.name);
+                RectTransform pet = s.Find<RectTransform>("pu_page2_pet");
+                Assert.Equal(new Vector2(1300, -100), pet.anchoredPosition);
+                s.Do("send StoryPrefabSetupAid GoToPage3");
+                RawImage castle = s.Find<RawImage>("CastleLayer/Castle");
+                Assert.Equal(new Vector2(1100, 825), castle.rectTransform.sizeDelta);
+                Assert.Equal(new Vector2(2400, -50), pet.anchoredPosition);
+                pet.anchoredPosition = new Vector2(2300, -80);
+                pet.localScale = Vector3.one * 1.2f;
+                castle.rectTransform.anchoredPosition = new Vector2(450, 40);
+                s.Do("send StoryPrefabSetupAid SavePetRect", "send StoryPrefabSetupAid SavePetScale", "send StoryPrefabSetupAid SaveCastleValues");
+                var scale = pet.GetComponent<PalacePets.Story.ScaleOnPageEnter>();
+                Assert.Equal(new Rect(2300, -80, 900, 1150), scale.PageRects[2]);
+                Assert.True(scale.SetScaleAsWell);
+                Assert.Equal(1.2f, scale.PageScales[2], 3);
+                Assert.Equal(new Rect(450, 40, 1100, 825), pet.parent.GetComponent<PalacePets.Story.PetBackgroundReferences>().CastleZoomedPosition);
+                s.Do("send StoryPrefabSetupAid GoToPage1");
+                Assert.Equal("story_reference_p1", reference.sprite.name);
+                Assert.Equal(new Vector2(600, 150), castle.rectTransform.anchoredPosition);
+                Assert.Contains("(x:-700.00, y:-500.00, width:1400.00, height:300.00)", s.Do("send StoryPageSetup SaveCurrentSettings"));
+                s.Do("tap NextButton", "wait 0.5");
+                Assert.Equal("story_reference_p2", reference.sprite.name);
+            }
+        }
+
+        [Fact]
+        public void RevealAidsSetZoomAndCurtainPositionsAndAddCurtainsToThePet()
+        {
+            using (var s = new Session())
+            {
+                RevealTests.OpenReveal(s, "pu", RevealTests.Dressed("pu"));
+                s.Do("wait 3");
+                Transform princess = s.Find<Transform>("RevealZoom/Princess");
+                RevealZoom zoom = s.Find<RevealZoom>("RevealZoom");
+                // Sent without running a frame: the zoom still eases from wherever it is put.
+                zoom.SendMessage("SetToInitialPosition");
+                Assert.Equal(new Vector2(-400, 618), (Vector2)princess.position);
+                Assert.Equal(3.43f, Camera.main.orthographicSize);
+                zoom.SendMessage("SetToFinalPosition");
+                Assert.Equal((Vector2)Player.B.Get(zoom, "finalPrincessPosition"), (Vector2)princess.position);
+                Assert.Equal(7.68f, Camera.main.orthographicSize);
+
+                Transform right = s.Find<Transform>("Curtains/RightCurtain");
+                s.Do("send Curtains SetInitialPosition");
+                Assert.True(right.position.x < 1700f);
+
+                s.Do("send PetCanvas AddCurtainsToGameObjects");
+                Transform curtains = s.Find<Transform>("pu_reveal(Clone)/RevealCurtains(Clone)");
+                Assert.Equal(new Vector3(-392, 511), curtains.localPosition);
+                Assert.Equal(2, curtains.childCount);
+            }
+        }
+
+        [Fact]
+        public void HexColourIsAppliedAtStartAndByItsButton()
+        {
+            using (var s = new Session("--scene", "ParentPortal"))
+            {
+                s.Do("wait 3");
+                Image background = s.Find<Image>("ParentPortalCanvas/Background");
+                Assert.Equal(new Color(0xF3 / 255f, 0xE6 / 255f, 0xF5 / 255f, 1f), background.color);
+                Player.B.Set(background.GetComponent<HexToColorConverter>(), "hexString", "336699");
+                s.Do("send ParentPortalCanvas/Background ApplyColor");
+                Assert.Equal(new Color(0x33 / 255f, 0x66 / 255f, 0x99 / 255f, 1f), background.color);
             }
         }
     }

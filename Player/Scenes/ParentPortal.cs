@@ -265,7 +265,8 @@ namespace Player.Scenes
         {
             B.Camera();
             Canvas canvas = B.Canvas("ParentPortalCanvas");
-            B.Fill(B.Ui("Background", canvas.transform)).gameObject.AddComponent<Image>();
+            Image portalBackground = B.Fill(B.Ui("Background", canvas.transform)).gameObject.AddComponent<Image>();
+            B.Set(portalBackground.gameObject.AddComponent<HexToColorConverter>(), "hexString", "#F3E6F5");
 
             PalacePetsParentPortalController controller = B.Go<PalacePetsParentPortalController>("ParentPortalController");
             Settings.Apply(controller, "ParentPortal");
@@ -295,6 +296,7 @@ namespace Player.Scenes
             Label("Title", parentMenu.transform, "portal_parents_title", 800, 100, 0, 520);
             Switch("MusicSwitch", parentMenu.transform, "portal_music", "enableMusic", 300, settings);
             Switch("NarrationSwitch", parentMenu.transform, "portal_narration", "enableNarrator", 150, settings);
+            Systems.LanguageButtons(parentMenu.transform, 0);
             Action<GameObject> openInternet = controller.OpenInternetPopup;
             B.On(Button("EmailButton", parentMenu.transform, "portal_email", -450, -200).onClick, openInternet, popups.Email);
             B.On(Button("CrossPromoButton", parentMenu.transform, "portal_more_apps", -150, -200).onClick, openInternet, popups.CrossPromo);

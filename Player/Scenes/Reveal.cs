@@ -120,6 +120,12 @@ namespace Player.Scenes
             RectTransform petStage = B.Ui("PetCanvas", zoom.transform, 1400, 1300, 150, -100);
             Canvas revealCanvas = petStage.gameObject.AddComponent<Canvas>();
             AnimationStateController animations = petStage.gameObject.AddComponent<AnimationStateController>();
+            // Editor aid: puts a pair of curtains on each pet shown here.
+            B.Set(petStage.gameObject.AddComponent<AddCurtains>(), "curtains", B.Prefab("RevealCurtains", go =>
+            {
+                B.Image("RightCurtain", go.transform, 1024, 1536, 512, 0, B.Sprite("curtain_right", 1024, 1536));
+                B.Image("LeftCurtain", go.transform, 1024, 1536, -512, 0, B.Sprite("curtain_left", 1024, 1536));
+            }, true));
             B.Set(zoom, "canAnimate", true);
             B.Set(zoom, "princess", princess.rectTransform);
             B.Set(zoom, "pet", petStage);

@@ -83,6 +83,7 @@ namespace Player.Scenes
             scale.ZoomTweenTime = 2f;
             // A rect with x = 0 leaves the pet where it is on that page.
             scale.PageRects = new[] { new Rect(0, -100, 700, 900), new Rect(1300, -100, 700, 900), new Rect(2400, -50, 900, 1150) };
+            scale.PageScales = new float[0];
             Animator page2Region = Animated(page2.gameObject, "Idle", State("Idle", 1f, true), State("wave", 1.2f));
             page2.gameObject.AddComponent<Button>().onClick.AddPersistentListener(new System.Action(player.PlayPage2Anim));
 
@@ -146,7 +147,7 @@ namespace Player.Scenes
 
             // The page: its text (anchored at the centre, from its lower left corner) with the
             // drop capital as its first child.
-            RectTransform storyPage = B.Fill(B.Ui("StoryPage", canvas.transform));
+            RectTransform storyPage = B.Fill(B.Ui("Page", canvas.transform));
             Text page = B.Text("PageText", storyPage, "", 1520, 360, -760, -540);
             page.rectTransform.pivot = Vector2.zero;
             Text dropCapital = B.Text("DropCapital", page.transform, "", 200, 200, 0, 0);
@@ -178,6 +179,18 @@ namespace Player.Scenes
             system.playOnAwake = false;
             system.loop = false;
             audio.OnNarrationEnd.AddPersistentListener(new System.Action(particles.OnPageNarrationEnded));
+
+            // The editor aids for laying out the pages: a reference screenshot of each page over
+            // the scene, the pet and castle positions per page, and the page text's rect.
+            Image reference = B.Image("ReferenceImage", canvas.transform, 2048, 1536);
+            reference.color = new Color(1f, 1f, 1f, 0.3f);
+            ReferenceImage screenshots = reference.gameObject.AddComponent<ReferenceImage>();
+            screenshots.Screenshots = Enumerable.Range(1, Pages).Select(p => B.Sprite("story_reference_p" + p, 2048, 1536)).ToArray();
+            StoryPrefabSetupAid aid = B.Go<StoryPrefabSetupAid>("StoryPrefabSetupAid");
+            aid.Scroller = scroller;
+            aid.Reference = screenshots;
+            aid.CastleImage = castle;
+            B.Go<StoryPageSetup>("StoryPageSetup");
 
             B.Set(controller, "dropLetter", drop);
             B.Set(controller, "nextButton", next.gameObject);

@@ -53,6 +53,23 @@ namespace Player.Scenes
                 go => Settings.Apply(go.AddComponent<AndroidStoragePermissionChecker>(), "AndroidStoragePermissionChecker")));
         }
 
+        /// <summary>The parent menu's language row: a LocaleSwitcher whose buttons, named in their
+        /// own language, change and keep the language.</summary>
+        public static void LanguageButtons(Transform parent, float y)
+        {
+            RectTransform row = B.Ui("LanguageSwitcher", parent, 1400, 120, 0, y);
+            LocaleSwitcher switcher = row.gameObject.AddComponent<LocaleSwitcher>();
+            Localize(B.Text("Label", row, "", 400, 100, -450, 0).gameObject.AddComponent<LocalizedText>(), "settings_language");
+            string[][] languages = { new[] { "en", "English", "EnglishButton" }, new[] { "ja", "日本語", "JapaneseButton" } };
+            for (int i = 0; i < languages.Length; i++)
+            {
+                Button button = B.Button(languages[i][2], row);
+                ((RectTransform)button.transform).anchoredPosition = new Vector2(100 + 300 * i, 0);
+                B.Text("Label", button.transform, languages[i][1], 200, 100);
+                B.On(button.onClick, new Action<string>(switcher.ChangeLanguage), languages[i][0]);
+            }
+        }
+
         /// <summary>A localized asset with its key, as the inspector sets it.</summary>
         private static T Localize<T>(T asset, string key, bool lookUpOnStart = true) where T : LocalizedGameAsset
         {
