@@ -354,7 +354,11 @@ namespace UnityEngine
         /// <summary>Clears every live object and pending call (tests start from nothing).</summary>
         public static void Reset()
         {
-            foreach (GameObject go in live.ToArray()) DestroyNow(go);
+            // Objects made while others are torn down (a manager asked for in OnDisable) go too.
+            for (int pass = 0; pass < 5 && live.Count > 0; pass++)
+            {
+                foreach (GameObject go in live.ToArray()) DestroyNow(go);
+            }
             live.Clear();
             pending.Clear();
             destroyQueue.Clear();
