@@ -65,12 +65,6 @@ namespace Player.Scenes
             }
         }
 
-        private static Color Hex(string hex)
-        {
-            int rgb = System.Convert.ToInt32(hex.TrimStart('#'), 16);
-            return new Color((rgb >> 16) / 255f, (rgb >> 8 & 255) / 255f, (rgb & 255) / 255f);
-        }
-
         private static GameObject Pet(string id)
         {
             RectTransform root = B.Ui(id + "_decoration", null, 1400, 1300);
@@ -78,7 +72,7 @@ namespace Player.Scenes
             int petLayer = LayerMask.NameToLayer("Pet");
             B.Image("pedestal", root, 900, 160, 0, -400, B.Sprite(id + "_pedestal", 900, 160));
 
-            Color fur = Hex(Looks[id].fur);
+            Color fur = B.Hex(Looks[id].fur);
             foreach (var part in Parts)
             {
                 string[] path = part.path.Split('/');

@@ -26,12 +26,6 @@ namespace Player.Scenes
             { "te", "#EDE3DA" }, { "tr", "#D9CCC4" }, { "be", "#E3E7EF" }, { "bl", "#FBE4EB" }
         };
 
-        private static Color Hex(string hex)
-        {
-            int rgb = Convert.ToInt32(hex.TrimStart('#'), 16);
-            return new Color((rgb >> 16) / 255f, (rgb >> 8 & 255) / 255f, (rgb & 255) / 255f);
-        }
-
         [Assets]
         private static void Register()
         {
@@ -56,12 +50,12 @@ namespace Player.Scenes
         {
             RectTransform root = B.Ui(id + "_reveal", null, 1400, 1300);
             PetColor color = root.gameObject.AddComponent<PetColor>();
-            color.PetBackgroundColor = Hex(Backgrounds[id]);
+            color.PetBackgroundColor = B.Hex(Backgrounds[id]);
             if (id == "te")
             {
                 // Teacup's curtains keep their own colour rather than the gallery's.
                 B.Set(color, "overrideCurtain", true);
-                B.Set(color, "overrideColor", Hex("#7A4E8C"));
+                B.Set(color, "overrideColor", B.Hex("#7A4E8C"));
             }
 
             // Measured from its foot, as Decoration's pedestal is once PetAnimationController has
@@ -103,8 +97,6 @@ namespace Player.Scenes
         private static void Build()
         {
             Camera camera = B.Camera();
-            // CameraFlash's timers need a TimerManager awake before it.
-            if (!TimerManager.InstanceExists) B.Go<TimerManager>("TimerManager");
 
             RevealAudioManager audio = B.Go<RevealAudioManager>("RevealAudioManager");
             B.Set(audio, "uiBank", Bank("UIBank", audio.transform, B.Clip("HomeSelect", 0.5f), B.Clip("DecorateSelect", 0.5f), B.Clip("TapSFX", 0.3f)));
@@ -163,7 +155,7 @@ namespace Player.Scenes
             Camera shotCamera = B.Go<Camera>("ScreenshotCamera");
             shotCamera.enabled = false;
             shotCamera.orthographicSize = camera.orthographicSize;
-            shotCamera.backgroundColor = Hex("#FFF6E8");
+            shotCamera.backgroundColor = B.Hex("#FFF6E8");
             ScreenshotController screenshot = shotCamera.gameObject.AddComponent<ScreenshotController>();
             B.Set(screenshot, "animationStateController", animations);
             B.Set(screenshot, "screenshotCamera", shotCamera);

@@ -103,8 +103,6 @@ namespace UnityEngine
             pendingKeys.Clear();
         }
 
-        internal static void EndFrame() { }
-
         internal static void Reset()
         {
             held = down = up = pendingDown = pendingUp = false;

@@ -309,7 +309,6 @@ namespace UnityEngine
                     DestroyNow(d.Item1);
                 }
             }
-            Input.EndFrame();
             if (sceneToLoad != null) LoadSceneNow(sceneToLoad);
         }
 
@@ -364,6 +363,7 @@ namespace UnityEngine
             destroyQueue.Clear();
             invokes.Clear();
             later.Clear();
+            Input.Reset();
             building = 0;
             sceneToLoad = null;
             QuitRequested = false;
