@@ -84,6 +84,16 @@ namespace Tests
         }
 
         [Fact]
+        public void ThePageIndicatorShowsTheFirstPageOnOpening()
+        {
+            using (Session s = Decorating.Open())
+            {
+                Assert.Equal(Color.white, s.Find<Image>("PageIndicator/Dot0").color);
+                Assert.Equal(new Color(1, 1, 1, 0.4f), s.Find<Image>("PageIndicator/Dot3").color);
+            }
+        }
+
+        [Fact]
         public void J11_SoapLeavesBubblesTheShowerRinsesThemAndTheDryersDryAndBlowThemAway()
         {
             using (Session s = Decorating.Open())

@@ -52,7 +52,8 @@ namespace Tests
                 // On its way: part of the way from Pumpkin's colour to Button's.
                 float r = Mathf.InverseLerp(pu.r, bu.r, background.color.r);
                 Assert.InRange(r, 0.01f, 0.99f);
-                s.Do("wait 1");
+                // The snap settles, then the label fades in.
+                s.Do("wait 1.5");
                 Assert.Equal(3, MultiplePetController.Instance.CurrentPetIndex);
                 Assert.Equal("bu", GameManager.Instance.CurrentPet.Identifier);
                 Assert.Equal(bu, background.color);
@@ -94,6 +95,17 @@ namespace Tests
                 Assert.False(s.Find<Transform>("PetSelectCanvas/LockedPetWindow").gameObject.activeSelf);
                 s.Do("tap ParentButton");
                 Assert.True(s.Find<Transform>("PetSelectCanvas/AgeGateWindow").gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
+        public void ATapOnAPetStillSlidingAwayIsNotTaken()
+        {
+            using (Session s = AtPetSelect())
+            {
+                string tapped = s.Do("drag PetScroll -600 0", "tap pu_select_u(Clone)", "wait 4");
+                Assert.DoesNotContain("[bundle] loaded", tapped);
+                Assert.DoesNotContain("[scene] loading Story", tapped);
             }
         }
 

@@ -2,7 +2,8 @@
  * Sits beside a horizontal ScrollRect whose content holds one page per item. Dragging scrolls
  * the content; on release it snaps to the nearest item, or to the next one in the swipe's
  * direction when the swipe was long or fast enough, and SelectedItemChanged is raised when the
- * selected item changes. The scroll position between two items is read as prevIndex, nextIndex
+ * selected item changes (and for the first item scrolled to). IsDragging holds until the snap has
+ * settled, so a tap on an item still sliding by is not taken. The scroll position between two items is read as prevIndex, nextIndex
  * and the progress from one to the other.
  */
 using System;
@@ -34,6 +35,7 @@ namespace RenmeVia.UI
         private ScrollRect scrollRect;
         private bool isDragging;
         private bool snapping;
+        private bool announced;
         private float snapVelocity;
         private Vector2 dragStartPosition;
         private float dragStartTime;
@@ -46,7 +48,7 @@ namespace RenmeVia.UI
 
         public bool IsDragging
         {
-            get { return isDragging; }
+            get { return isDragging || snapping; }
         }
 
         /// <summary>
@@ -202,10 +204,11 @@ namespace RenmeVia.UI
         private void Select(int index)
         {
             targetIndex = index;
-            if (selectedIndex == index)
+            if (selectedIndex == index && announced)
             {
                 return;
             }
+            announced = true;
             selectedIndex = index;
             if (SelectedItemChanged != null)
             {
