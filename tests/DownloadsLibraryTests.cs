@@ -290,6 +290,22 @@ namespace Tests
         }
 
         [Fact]
+        public void StoppingAFileCopyReportsItCancelled()
+        {
+            using (var s = new Session())
+            {
+                string source = Path.Combine(s.Data, "source.bin");
+                File.WriteAllBytes(source, new byte[400000]);
+                var download = Download(new Uri(source).AbsoluteUri, Path.Combine(s.Data, "target.bin"), (r, done) => { if (!done) r.Stop(); });
+                download.Start();
+                WaitDone(download);
+
+                Assert.True(download.WasCancelled);
+                Assert.Contains("cancelled", download.Error);
+            }
+        }
+
+        [Fact]
         public void QueueStartsOneRequestAtATimeAndNothingOffline()
         {
             using (var s = new Session())

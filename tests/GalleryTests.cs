@@ -56,9 +56,11 @@ namespace Tests
 
                 int from = s.Output.Length;
                 Player.Commands.Tap(Frame("bu").gameObject);
-                s.Do("wait 2");
+                s.Do("wait 4");
                 string tapped = s.Output.Substring(from);
                 Assert.InRange(tapped.IndexOf("play name_bu"), 0, tapped.IndexOf("play SelectHome"));
+                // The name plays to its end before PetSelect loads.
+                Assert.DoesNotContain("stop name_bu", tapped);
                 Assert.Contains("[scene] loading PetSelect", tapped);
                 Assert.Equal("Button", Assert.IsType<GalleryData>(GameManager.Instance.SceneData).TargetPetName);
             }

@@ -179,6 +179,13 @@ namespace Fuse.Communications
                 totalBytesDownloaded = ReadDataStream(url, savePath, stream, (int)stream.Length, 0); //Read Data...
             }
 
+            //Check if file was cancelled...
+            if (_cancelled)
+            {
+                End("File Request was cancelled for url: " + url, true);
+                return 0;
+            }
+
             return totalBytesDownloaded;
         }
         //End of function HandleFileRequest...
@@ -282,7 +289,7 @@ namespace Fuse.Communications
                 var buffer = new byte[streamBufferSize];
                 float totalBytes = contentSize;
                 // Stop clears _threadRunning, which ends the loop after the current chunk. The
-                // cancelled check comes afterwards in the HTTP handler.
+                // cancelled check comes afterwards in the HTTP and file handlers.
                 while (_threadRunning)
                 {
                     //Stream is read here...

@@ -39,7 +39,7 @@ namespace PalacePets.Audio
                 AudioClip selectClip = petSelectBank.PetDictionary[petCode];
                 if(selectClip != null)
                 {
-                    PlayDXSound(selectClip, () => PlayUISound("SelectHome", OnStart, OnEnd));
+                    PlayDXSound(selectClip, null, () => PlayUISound("SelectHome", OnStart, OnEnd));
                 }
             }
             else
