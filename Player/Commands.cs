@@ -1,11 +1,12 @@
 /*
  * The typed commands: wait, tap, press/move/release, drag, key, send, gui, show and quit. Input
- * commands run one frame so their effect shows.
+ * commands run one frame so their effect shows; send calls only the editor's inspector buttons.
  */
 using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -72,7 +73,13 @@ namespace Player
                     EngineHost.Frame();
                     break;
                 case "send":
-                    Find(p[1], true).SendMessage(p[2], p.Length > 3 ? string.Join(" ", p.Skip(3)) : null);
+                    GameObject target = Find(p[1], true);
+                    if (!IsInspectorButton(target, p[2]))
+                    {
+                        EngineHost.Print("player", "send reaches only the editor's inspector buttons; " + p[2] + " is none of " + EngineHost.PathOf(target));
+                        break;
+                    }
+                    target.SendMessage(p[2], p.Length > 3 ? string.Join(" ", p.Skip(3)) : null);
                     EngineHost.Frame();
                     break;
                 case "gui":
@@ -82,6 +89,13 @@ namespace Player
                 case "show": Show(p.Length > 1 ? Find(p[1], true) : null); break;
                 default: EngineHost.Print("player", "unknown command " + p[0]); break;
             }
+        }
+
+        /// <summary>Whether an [InspectorButton] field of one of the object's components names the method.</summary>
+        private static bool IsInspectorButton(GameObject go, string method)
+        {
+            return go.GetComponents<MonoBehaviour>().Any(c => c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .Any(f => f.GetCustomAttribute<InspectorButtonAttribute>()?.MethodName == method));
         }
 
         /// <summary>The object whose hierarchy path ends with the given path (active ones first).</summary>

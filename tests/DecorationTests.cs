@@ -237,6 +237,16 @@ namespace Tests
             return path;
         }
 
+        /// <summary>Feeds a treat by the given wall path and runs a frame; returns what it printed.</summary>
+        private static string Feed(Session s, string treat, bool right)
+        {
+            int from = s.Output.Length;
+            TreatButton button = s.Find<TreatButton>(treat);
+            if (right) button.FeedTreatRight(); else button.FeedTreatLeft();
+            EngineHost.Frame();
+            return s.Output.Substring(from);
+        }
+
         [Fact]
         public void TreatsTakeTheRightOrLeftWallPathAndOnlyOneFliesAtATime()
         {
@@ -249,10 +259,10 @@ namespace Tests
 
                 // Right path: the right wall, the left wall, then the mouth; the pet starts eating
                 // only when the treat leaves the right wall (a short eating delay).
-                string right = s.Do("send Treat1 FeedTreatRight");
+                string right = Feed(s, "Treat1", true);
                 Assert.Contains("Treat:Default", s.Layers());
                 GameObject first = TreatButton.CurrentTreat;
-                Assert.DoesNotContain("treat_start", s.Do("send Treat2 FeedTreatLeft"));
+                Assert.DoesNotContain("treat_start", Feed(s, "Treat2", false));
                 Assert.Same(first, TreatButton.CurrentTreat);
                 int before = s.Output.Length;
                 List<Vector3> path = Flight(s);
@@ -266,7 +276,7 @@ namespace Tests
                 Assert.False(PetAnimationController.Instance.IsFeeding);
 
                 // Left path: straight to the left wall, then the mouth, the pet eating at once.
-                s.Do("send Treat0 FeedTreatLeft");
+                Feed(s, "Treat0", false);
                 Assert.Contains("Treat:Treat", s.Layers());
                 before = s.Output.Length;
                 path = Flight(s);
@@ -280,7 +290,8 @@ namespace Tests
             {
                 s.NextPage();
                 s.NextPage();
-                s.Do("tap FoodTab", "wait 1", "send Treat1 FeedTreatRight");
+                s.Do("tap FoodTab", "wait 1");
+                Feed(s, "Treat1", true);
                 Assert.Contains("Treat:Treat", s.Find<Animator>("bs_decoration(Clone)").Describe());
             }
         }

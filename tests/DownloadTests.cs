@@ -80,6 +80,18 @@ namespace Tests
         }
 
         [Fact]
+        public void OfflineTheServiceIsNotReachedAndThePetStaysInTheCloud()
+        {
+            using (Session s = PetSelectTests.AtPetSelect("--offline"))
+            {
+                s.Do("drag PetScroll 600 0", "wait 1", "tap bm_select_u(Clone)", "tap ContinueButton", "wait 1");
+                Assert.True(Open(s, "DownloadFailedPopup"));
+                Assert.Contains("CloudIcon", s.Do("show bm_select_u(Clone)"));
+                Assert.False(File.Exists(Path.Combine(s.Data, "bm")));
+            }
+        }
+
+        [Fact]
         public void AQueueOfPetsCountsEachAndStopsAtTheFirstFailure()
         {
             using (Session s = PetSelectTests.AtPetSelect("--server", Server("bm", "xx")))

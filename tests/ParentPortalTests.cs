@@ -119,12 +119,11 @@ namespace Tests
         {
             using (Session s = Portal("--offline"))
             {
-                EngineHost.LogDebug = true;
                 string tried = s.Do("tap BuyAllButton", "tap OkButton", "tap RestoreButton");
                 Assert.True(Open("StoreClosedPopup"));
                 Assert.DoesNotContain("[billing]", tried);
                 string email = s.Do("tap OkButton", "tap ParentMenuButton", "wait 1.1", "tap EmailButton");
-                Assert.Contains("System alert:  An internet connection is required. [OK]", email);
+                Assert.Contains("[device] alert : An internet connection is required. [OK]", email);
                 Assert.False(Open("EmailPopup"));
             }
         }

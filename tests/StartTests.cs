@@ -64,9 +64,9 @@ namespace Tests
         [Fact]
         public void SilencedDeviceGetsTheMuteWarning()
         {
-            using (var s = new Session())
+            using (var s = new Session("--silenced"))
             {
-                s.Do("wait 2", "send WarningPopupController IsMuted 1");
+                s.Do("wait 2");
                 Assert.Contains("VolumeWarningPopup", s.Do("show WarningPopups"));
             }
         }

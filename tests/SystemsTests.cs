@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using PalacePets.Relay;
 using PalacePets.Reveal;
 using PalacePets.UI;
 using RenmeVia.Helpers;
@@ -45,13 +46,15 @@ namespace Tests
                 s.Do("wait 1");
                 Assert.DoesNotContain("[scene]", s.Do("key escape", "wait 0.5"));
                 for (int i = 0; i < 20 && !s.Output.Contains("[scene] loading PetSelect"); i++) s.Do("wait 1");
+                SceneRelay relay = SceneRelay.Instance;
                 var map = new[]
                 {
-                    Tuple.Create("LoadReveal", "Decoration"), Tuple.Create("LoadGallery", "PetSelect"), Tuple.Create("LoadParentPortal", "PetSelect")
+                    Tuple.Create<Action, string>(relay.LoadReveal, "Decoration"), Tuple.Create<Action, string>(relay.LoadGallery, "PetSelect"), Tuple.Create<Action, string>(relay.LoadParentPortal, "PetSelect")
                 };
                 foreach (var step in map)
                 {
-                    s.Do("send SceneRelay(Clone) " + step.Item1, "wait 1");
+                    step.Item1();
+                    s.Do("wait 1");
                     string back = s.Do("key escape", "wait 3");
                     Assert.Contains("[scene] loading " + step.Item2, back);
                 }
@@ -87,7 +90,7 @@ namespace Tests
                 Assert.True(Active(s, "SnipeDisclaimer"));
                 Assert.Equal("You are about to leave this app and open the store.", s.Find<Text>("SnipeDisclaimer/Message").text);
                 Assert.DoesNotContain("loading PetSelect", s.Do("wait 6"));
-                Assert.Contains("[url] open market://details?id=", s.Do("tap SnipeDisclaimer/ContinueButton"));
+                Assert.Contains("[url] open market://details?id=com.renmevia.palacepets", s.Do("tap SnipeDisclaimer/ContinueButton").Split('\n'));
                 Assert.False(Active(s, "SnipeDisclaimer") || Active(s, "SnipeOverlay"));
                 Assert.Contains("[scene] loading PetSelect", s.Do("wait 2"));
             }
@@ -98,10 +101,9 @@ namespace Tests
         {
             using (var s = new Session("--offline"))
             {
-                EngineHost.LogDebug = true;
                 s.Do("wait 1", "tap SmallSnipe", "tap LargeSnipe");
                 foreach (string d in Digits(s)) s.Do("tap SnipeAgeGate/Key" + d);
-                Assert.Contains("System alert:  An internet connection is required. [OK]", s.Output);
+                Assert.Contains("[device] alert : An internet connection is required. [OK]", s.Output);
                 Assert.False(Active(s, "SnipeDisclaimer") || Active(s, "SnipeOverlay") || Active(s, "LargeSnipe"));
             }
             using (var s = new Session())
@@ -203,9 +205,8 @@ namespace Tests
         [Fact]
         public void RefusingDeviceIsAskedAgainThenSentToSettingsBeforeTheAppGoesOn()
         {
-            using (var s = new Session("--lang", "ja"))
+            using (var s = new Session("--lang", "ja", "--storage", "refused"))
             {
-                RefusingDevice.Install();
                 string asked = s.Do("wait 3");
                 Assert.True(asked.IndexOf("[scene] loading Splash") > asked.IndexOf("[device] app settings"));
                 string[] lines = asked.Split('\n').Where(l => l.StartsWith("[device]")).Take(5).ToArray();
@@ -317,10 +318,8 @@ namespace Tests
         {
             using (var s = new Session("--scene", "PHTest"))
             {
-                s.Do("wait 2");
-                RefusingDevice.Install();
-                s.Do("tap RequestPermission");
-                Assert.Equal("Permission: WriteExternalData result: Denied", s.Find<Text>("PHTestCanvas/Permission").text);
+                s.Do("wait 2", "tap RequestPermission");
+                Assert.Equal("Permission: WriteExternalData result: Granted", s.Find<Text>("PHTestCanvas/Permission").text);
             }
         }
 
@@ -400,6 +399,17 @@ namespace Tests
                 Transform curtains = s.Find<Transform>("pu_reveal(Clone)/RevealCurtains(Clone)");
                 Assert.Equal(new Vector3(-392, 511), curtains.localPosition);
                 Assert.Equal(2, curtains.childCount);
+            }
+        }
+
+        [Fact]
+        public void SendReachesNothingButTheInspectorButtons()
+        {
+            using (var s = new Session())
+            {
+                string sent = s.Do("wait 3", "send IAPManager(Clone) OnItemRestored com.renmevia.palacepets.bu", "send IAPManager(Clone) OnRestoreComplete");
+                Assert.Contains("[player] send reaches only the editor's inspector buttons; OnRestoreComplete is none of IAPManager(Clone)", sent);
+                Assert.False(PalacePets.Pets.PetSuite.Instance.GetPetByIdentifier("bu").IsUnlocked);
             }
         }
 

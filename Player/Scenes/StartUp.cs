@@ -16,7 +16,6 @@ using RenmeVia.Helpers.Localization;
 using RenmeVia.Helpers.Logic;
 using RenmeVia.Helpers.Systems;
 using RenmeVia.Helpers.UI;
-using RenmeVia.Platform;
 using UnityEngine;
 using UnityEngine.Audio;
 
@@ -45,7 +44,7 @@ namespace Player.Scenes
             Managers.InsertRange(0, new[]
             {
                 Manager<BuildConfig>("BuildConfig", "BuildConfig"),
-                Manager<PlatformHelperAndroid>("PlatformHelper"),
+                Manager<Device>("PlatformHelper"),
                 Manager<AssetBundleCatalogue>("AssetBundleCatalogue", "AssetBundleCatalogue"),
                 Manager<PetSuite>("PetSuite", "PetSuite"),
                 Manager<GameManager>("GameManager"),

@@ -2,7 +2,8 @@
  * Stand-in for the asset service's Java bridge (com.renmevia.amps.AMPSBridge): a small working
  * replacement whose "server" is a local folder (ServerFolder, a setting of the Player). Downloads
  * copy the asset from it into the storage path over the following frames, reporting Started,
- * Progress and Success or Failed (Cancelled when stopped) as JSON to the named GameObject.
+ * Progress and Success or Failed (Cancelled when stopped, NotReachable while the device is offline)
+ * as JSON to the named GameObject.
  */
 using System.Collections.Generic;
 using System.IO;
@@ -84,6 +85,12 @@ namespace Android
         private void Step(Download d)
         {
             if (!downloads.Contains(d)) return;
+            if (Application.internetReachability == NetworkReachability.NotReachable)
+            {
+                downloads.Remove(d);
+                Send(d, "NotReachable", "");
+                return;
+            }
             if (!d.Started)
             {
                 d.Started = true;

@@ -1,24 +1,24 @@
 /*
- * A device that refuses storage access: the permission stays missing until the player opens the
- * app settings; the first request is denied, later ones are denied for good ("never ask again").
- * Alerts are printed and answered "ok", and every answer arrives on the next frame, as a device's
- * do. Install it before the first frame, in place of the desktop helper.
+ * Stand-in for the device's platform services, created by the StartUp scene in place of the
+ * Android helper (PlatformHelperAndroid, whose file copies it keeps). Its options set what it
+ * answers: by default storage is allowed and the device is not silenced; with StorageRefused
+ * (--storage refused) the permission stays missing until the player opens the app settings, the
+ * first request is denied and later ones denied for good ("never ask again"); with Silenced
+ * (--silenced) it answers that the device is muted. Alerts are printed and answered "ok", and
+ * every answer arrives on the next frame, as a device's do.
  */
 using RenmeVia.Platform;
 using UnityEngine;
 
-namespace Tests
+namespace Player
 {
-    public class RefusingDevice : PlatformHelper
+    public class Device : PlatformHelperAndroid
     {
-        private bool granted;
-        private int requests;
+        public static bool StorageRefused;
+        public static bool Silenced;
 
-        public static RefusingDevice Install()
-        {
-            Object.DestroyImmediate(Instance.gameObject);
-            return new GameObject("PlatformHelper").AddComponent<RefusingDevice>();
-        }
+        private bool granted = !StorageRefused;
+        private int requests;
 
         private static void Later(GameObject cbOwner, string cbName, string value)
         {
@@ -40,8 +40,11 @@ namespace Tests
             Later(cbOwner, cbName, "ok");
         }
 
+        protected override void _IsDeviceSilenced(GameObject cbOwner, string cbName) { Later(cbOwner, cbName, Silenced ? "1" : "0"); }
+
         protected override void _OpenAppSettings()
         {
+            base._OpenAppSettings();
             EngineHost.Print("device", "app settings: storage allowed");
             granted = true;
         }
