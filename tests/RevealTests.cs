@@ -125,7 +125,7 @@ namespace Tests
                 Color gallery = PetSuite.Instance.GetPetByIdentifier("pu").GalleryColor;
                 Color curtain = s.Find<Image>("RightCurtain").color;
                 Assert.Equal(new Color(gallery.r, gallery.g, gallery.b, 1f), curtain);
-                Assert.Equal(s.Find<PetColor>("pu_reveal(Clone)").PetBackgroundColor, s.Find<Image>("Background").color);
+                Assert.Equal(s.Find<PetColor>("pu_reveal").PetBackgroundColor, s.Find<Image>("Background").color);
             }
         }
 
@@ -148,7 +148,7 @@ namespace Tests
             {
                 OpenReveal(s, "te", null);
                 Assert.DoesNotContain("ShinyAccessory", s.Do("show pet_pedestal"));
-                Assert.Equal(s.Find<PetColor>("te_reveal(Clone)").OverrideColor, s.Find<Image>("LeftCurtain").color);
+                Assert.Equal(s.Find<PetColor>("te_reveal").OverrideColor, s.Find<Image>("LeftCurtain").color);
                 Assert.Matches("play te_ready_ja_[01] on DX", s.Output);
             }
         }

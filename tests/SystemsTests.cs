@@ -396,9 +396,14 @@ namespace Tests
                 Assert.True(right.position.x < 1700f);
 
                 s.Do("send PetCanvas AddCurtainsToGameObjects");
-                Transform curtains = s.Find<Transform>("pu_reveal(Clone)/RevealCurtains(Clone)");
+                Transform curtains = s.Find<Transform>("pu_reveal/RevealCurtains(Clone)");
                 Assert.Equal(new Vector3(-392, 511), curtains.localPosition);
                 Assert.Equal(2, curtains.childCount);
+                s.Do("send pu_reveal GetCurtains", "send pu_reveal GetCurtainColor");
+                Color pu = PalacePets.Pets.PetSuite.Instance.GetPetByIdentifier("pu").GalleryColor;
+                Assert.Equal(new[] { pu, pu }, curtains.GetComponentsInChildren<Image>().Select(i => i.color));
+                s.Do("send PetCanvas RemoveCurtains");
+                Assert.Equal(2, s.Find<Transform>("pu_reveal").childCount);
             }
         }
 

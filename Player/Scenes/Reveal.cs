@@ -2,8 +2,8 @@
  * The Reveal scene (the decorated pet on its pedestal behind curtains, zoom, sparkles following
  * taps, the photo button that takes the screenshot, flashes and opens Gallery) and each pet's
  * reveal assets, made by one function for all eight pets: "<id>_reveal" (PetColor, the pedestal
- * with the pet and ShinyPetTextures holding the shiny sprites of the pet's sets and accessories)
- * and the "ready" lines "<id>_<lang>_Reveal" (RevealBank).
+ * with the pet and ShinyPetTextures holding the shiny sprites of the pet's sets and accessories,
+ * a second child, and a RevealCurtainAnimations turned off, for the editor aids) and the "ready" lines "<id>_<lang>_Reveal" (RevealBank).
  */
 using System;
 using System.Collections.Generic;
@@ -72,6 +72,12 @@ namespace Player.Scenes
             ShinyPetTextures shiny = pedestal.gameObject.AddComponent<ShinyPetTextures>();
             B.Set(shiny, "shinySets", Enumerable.Range(0, DecorationPet.SetCount).Select(i => B.Sprite(setPrefix + DecorationPet.SetSprite(id, i), 600, 500)).ToArray());
             B.Set(shiny, "shinyAccessories", Enumerable.Range(0, DecorationPet.AccessoryCount).Select(i => B.Sprite("shiny_" + DecorationPet.AccessorySprite(id, i), 200, 160)).ToArray());
+
+            // The prefab's own layout, which the editor aids read: a second child beside the
+            // pedestal, then the curtain pair AddCurtains puts third; the curtain aid stays off,
+            // as the scene's own Curtains animate.
+            B.Ui("Stage", root, 1400, 1300);
+            root.gameObject.AddComponent<RevealCurtainAnimations>().enabled = false;
             return root.gameObject;
         }
 

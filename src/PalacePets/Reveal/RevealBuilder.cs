@@ -41,6 +41,7 @@ namespace PalacePets.Reveal
             Debug.LogFormat("{0} -- {1}", petName, petReveal);
 
             GameObject petRevealGo = Instantiate(petReveal);
+            petRevealGo.name = petReveal.name;
             petRevealGo.transform.SetParent(revealCanvas.transform, false);
 
             // Last sibling draws on top of the canvas's other children.
