@@ -80,7 +80,7 @@ namespace Tests
             {
                 s.Do("wait 1");
                 Assert.True(Active(s, "SmallSnipe"));
-                s.Do("tap SmallSnipe");
+                Assert.Contains("[audio] play snipe_vo_en on LargeSnipe", s.Do("tap SmallSnipe"));
                 Assert.False(Active(s, "SmallSnipe"));
                 Assert.True(Active(s, "LargeSnipe") && Active(s, "SnipeOverlay"));
                 Assert.Contains("[audio] play TapSFX", s.Do("tap LargeSnipe"));

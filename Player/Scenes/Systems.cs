@@ -112,7 +112,16 @@ namespace Player.Scenes
             B.Set(snipes, "smallSnipe", small);
 
             RawImageButton large = SnipeButton("LargeSnipe", root, "snipe_large", 1400, 1000, 0, 0);
-            Localize(large.gameObject.AddComponent<LocalizedAudioClip>(), "snipe_vo");
+            LocalizedAudioClip voiceOver = Localize(large.gameObject.AddComponent<LocalizedAudioClip>(), "snipe_vo");
+            large.gameObject.AddComponent<AudioSource>().playOnAwake = false;
+            AudioClipPlayer voicePlayer = large.gameObject.AddComponent<AudioClipPlayer>();
+            voicePlayer.clip = voiceOver;
+            // The large snipe has not woken yet when the small one is first tapped (its opening is
+            // the controller's own listener, which runs after these): it is shown and its clip
+            // looked up first, so the voice-over plays on that tap.
+            B.OnSetActive(small.OnClickEnd, large.gameObject, true);
+            B.On(small.OnClickEnd, new Action<string>(voiceOver.SetKey), "snipe_vo");
+            B.On(small.OnClickEnd, new Action<float>(voicePlayer.PlayClipOnReady), 0f);
             Localize(large.gameObject.AddComponent<LocalizedVideo>(), "snipe_trailer");
             large.OnClickEnd.AddPersistentListener(tapSound);
             large.OnClickEnd.AddPersistentListener(new Action(snipes.OpenAgeGate));
