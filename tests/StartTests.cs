@@ -62,12 +62,14 @@ namespace Tests
         }
 
         [Fact]
-        public void SilencedDeviceGetsTheMuteWarning()
+        public void SilencedDeviceGetsTheMuteWarningAndTheNoticesFollowTheLanguage()
         {
-            using (var s = new Session("--silenced"))
+            using (var s = new Session("--silenced", "--lang", "ja"))
             {
                 s.Do("wait 2");
-                Assert.Contains("VolumeWarningPopup", s.Do("show WarningPopups"));
+                string shown = s.Do("show WarningPopups");
+                Assert.Contains("VolumeWarningPopup", shown);
+                Assert.Contains("Message text=\"このアプリにはアプリ内課金があります。\"", shown);
             }
         }
     }

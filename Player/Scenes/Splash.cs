@@ -30,12 +30,12 @@ namespace Player.Scenes
             }
         }
 
-        /// <summary>A popup with a close button that hides it and tells the controller.</summary>
-        private static GameObject Popup(string name, Transform parent, WarningPopupController controller, string message)
+        /// <summary>A popup with its localized message and a close button that hides it and tells the controller.</summary>
+        private static GameObject Popup(string name, Transform parent, WarningPopupController controller, string messageKey)
         {
             RectTransform popup = B.Ui(name, parent, 1200, 800);
             popup.gameObject.AddComponent<Image>();
-            B.Text("Message", popup, message, 1000, 400, 0, 100);
+            ParentPortal.Label("Message", popup, messageKey, 1000, 400, 0, 100);
             Button close = B.Button("CloseButton", popup);
             B.OnSetActive(close.onClick, popup.gameObject, false);
             close.onClick.AddPersistentListener(new System.Action(controller.PopupDismissed));
@@ -67,9 +67,9 @@ namespace Player.Scenes
             Canvas popups = B.Canvas("WarningPopups");
             popups.transform.SetParent(warnings.transform, false);
             popups.sortingOrder = 10;
-            B.Set(warnings, "advertisingPopup", Popup("AdvertisingPopup", popups.transform, warnings, "This app contains advertising."));
-            B.Set(warnings, "iapPopup", Popup("StoreNoticePopup", popups.transform, warnings, "This app offers in-app purchases."));
-            B.Set(warnings, "volumeWarningPopup", Popup("VolumeWarningPopup", popups.transform, warnings, "Your device is muted. Turn the sound up to hear the story."));
+            B.Set(warnings, "advertisingPopup", Popup("AdvertisingPopup", popups.transform, warnings, "splash_advertising"));
+            B.Set(warnings, "iapPopup", Popup("StoreNoticePopup", popups.transform, warnings, "splash_store_notice"));
+            B.Set(warnings, "volumeWarningPopup", Popup("VolumeWarningPopup", popups.transform, warnings, "splash_muted"));
         }
     }
 }
