@@ -3,7 +3,8 @@
  * taps, the photo button that takes the screenshot, flashes and opens Gallery) and each pet's
  * reveal assets, made by one function for all eight pets: "<id>_reveal" (PetColor, the pedestal
  * with the pet and ShinyPetTextures holding the shiny sprites of the pet's sets and accessories,
- * a second child, and a RevealCurtainAnimations turned off, for the editor aids) and the "ready" lines "<id>_<lang>_Reveal" (RevealBank).
+ * a second child, and a RevealCurtainAnimations turned off, for the editor aids) and the "ready"
+ * lines "<id>_<lang>_Reveal" (RevealBank).
  */
 using System;
 using System.Collections.Generic;

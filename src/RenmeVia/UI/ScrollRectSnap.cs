@@ -3,8 +3,8 @@
  * the content; on release it snaps to the nearest item, or to the next one in the swipe's
  * direction when the swipe was long or fast enough, and SelectedItemChanged is raised when the
  * selected item changes (and for the first item scrolled to). IsDragging holds until the snap has
- * settled, so a tap on an item still sliding by is not taken. The scroll position between two items is read as prevIndex, nextIndex
- * and the progress from one to the other.
+ * settled, so a tap on an item still sliding by is not taken. The scroll position between two
+ * items is read as prevIndex, nextIndex and the progress from one to the other.
  */
 using System;
 using System.Collections.Generic;
