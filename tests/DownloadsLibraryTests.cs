@@ -22,7 +22,8 @@ namespace Tests
     /// <summary>
     /// Serves one body on 127.0.0.1 (a port of its own): answers "Range: bytes=N-" with 206 unless
     /// Ranges is off, cuts its first CutFirst answers after CutAt bytes, holds answers to paths
-    /// starting with "held" until Release. Each answer closes its connection.
+    /// starting with "held" until Release, answers paths starting with "missing" with 404, and
+    /// sends chunks with no Content-Length when Chunked is on. Each answer closes its connection.
     /// </summary>
     internal sealed class LocalServer : IDisposable
     {
@@ -30,7 +31,7 @@ namespace Tests
         private readonly ManualResetEventSlim released = new ManualResetEventSlim(false);
         public readonly byte[] Body;
         public readonly List<string> Requests = new List<string>();
-        public bool Ranges = true;
+        public bool Ranges = true, Chunked;
         public int CutFirst, CutAt;
 
         public LocalServer(int size)
@@ -84,16 +85,21 @@ namespace Tests
                 }
                 if (path.StartsWith("held")) released.Wait(10000);
                 int from = range.Success && Ranges ? int.Parse(range.Groups[1].Value) : 0;
-                string status = from > 0 ? "206 Partial Content" : "200 OK";
-                string headers = "HTTP/1.1 " + status + "\r\nContent-Type: application/octet-stream\r\nContent-Length: " + (Body.Length - from) +
+                string status = path.StartsWith("missing") ? "404 Not Found" : from > 0 ? "206 Partial Content" : "200 OK";
+                string headers = "HTTP/1.1 " + status + "\r\nContent-Type: application/octet-stream\r\n" + (Chunked ? "Transfer-Encoding: chunked" : "Content-Length: " + (Body.Length - from)) +
                     (from > 0 ? "\r\nContent-Range: bytes " + from + "-" + (Body.Length - 1) + "/" + Body.Length : "") + "\r\nConnection: close\r\n\r\n";
                 byte[] h = Encoding.ASCII.GetBytes(headers);
                 stream.Write(h, 0, h.Length);
                 int count = cut ? CutAt : Body.Length - from;
+                if (status.StartsWith("404")) count = 0;
                 for (int at = from; at < from + count; at += 8192)
                 {
-                    stream.Write(Body, at, Math.Min(8192, from + count - at));
+                    int length = Math.Min(8192, from + count - at);
+                    if (Chunked) stream.Write(Encoding.ASCII.GetBytes(length.ToString("x") + "\r\n"));
+                    stream.Write(Body, at, length);
+                    if (Chunked) stream.Write(Encoding.ASCII.GetBytes("\r\n"));
                 }
+                if (Chunked) stream.Write(Encoding.ASCII.GetBytes("0\r\n\r\n"));
                 stream.Flush();
             }
         }
@@ -217,6 +223,65 @@ namespace Tests
                 Assert.Null(download.Error);
                 Assert.Equal(new[] { "pet.bin", "pet.bin from 30000" }, server.Seen);
                 Assert.Equal(server.Body, File.ReadAllBytes(file));
+            }
+        }
+
+        [Fact]
+        public void ChunkedAnswerWithoutLengthIsDownloaded()
+        {
+            using (var s = new Session())
+            using (var server = new LocalServer(100000) { Chunked = true })
+            {
+                string file = Path.Combine(s.Data, "pet.bin");
+                var report = new Report();
+                var download = Download(server.Url("pet.bin"), file, report);
+                download.Start();
+                WaitDone(download);
+
+                Assert.Null(download.Error);
+                Assert.Equal(1, report.Done);
+                Assert.Equal(server.Body, File.ReadAllBytes(file));
+            }
+        }
+
+        [Fact]
+        public void EmptyFilesCompleteOverHttpAndFromAFile()
+        {
+            using (var s = new Session())
+            using (var server = new LocalServer(0))
+            {
+                string source = Path.Combine(s.Data, "empty.bin");
+                File.WriteAllBytes(source, new byte[0]);
+                foreach (string url in new[] { server.Url("empty.bin"), new Uri(source).AbsoluteUri })
+                {
+                    string file = Path.Combine(s.Data, "copy.bin");
+                    var report = new Report();
+                    var download = Download(url, file, report);
+                    download.Start();
+                    WaitDone(download);
+
+                    Assert.Null(download.Error);
+                    Assert.Equal(1, report.Done);
+                    Assert.Empty(File.ReadAllBytes(file));
+                    File.Delete(file);
+                }
+            }
+        }
+
+        [Fact]
+        public void ErrorStatusIsReportedAsTheServerSentIt()
+        {
+            using (var s = new Session())
+            using (var server = new LocalServer(1000))
+            {
+                var report = new Report();
+                var download = Download(server.Url("missing.bin"), Path.Combine(s.Data, "missing.bin"), report);
+                download.Start();
+                WaitDone(download);
+
+                Assert.Equal(HttpStatusCode.NotFound, download.StatusCode);
+                Assert.NotNull(download.Error);
+                Assert.Equal(1, report.Done);
             }
         }
 

@@ -60,7 +60,7 @@ namespace Cytera.AMPS
                         // A status of "Progress" with data "0.5" gives progress 0.5. Text that is
                         // not a number makes float.Parse throw FormatException, which is also not
                         // caught here.
-                        progress = float.Parse(newData);
+                        progress = float.Parse(newData, System.Globalization.CultureInfo.InvariantCulture);
                         break;
                 }
             }

@@ -77,7 +77,7 @@ namespace Fuse.Communications
             }
 
             //Switch By Request type and proceed...
-            int bytesDownloaded = 0; //Number of bytes downloaded....
+            long bytesDownloaded = 0; //Number of bytes downloaded....
             if (webRequest is HttpWebRequest)
             {
                 while (true)
@@ -111,15 +111,15 @@ namespace Fuse.Communications
                 return;
             }
 
-            //Completed!!!
-            if (bytesDownloaded > 0)
+            //Completed!!! (an empty file too; every failure has already ended the request)
+            if (!IsDone)
             {
                 End("HTTP Download Completed of url: " + url + " to file: " + savePath + " with bytecount of: " + bytesDownloaded, false);
             }
         }
         //End of function DoAsyncFileDownload...
 
-        private int HandleHTTPFileDownloadRequest(string url, string savePath, HttpWebRequest request)
+        private long HandleHTTPFileDownloadRequest(string url, string savePath, HttpWebRequest request)
         {
             //Configure Request
             request.Timeout = WEB_REQUEST_TIMEOUT;
@@ -137,9 +137,9 @@ namespace Fuse.Communications
                 return 0;
             }
 
-            //Get Content Length
-            int contentLength = int.Parse(HTTPResponse.GetResponseHeader("Content-Length"));
-            int startBytes = AttemptDownloadResume(url, savePath, request, contentLength);
+            //Get Content Length (-1 when the server sends none, as with chunked encoding)
+            long contentLength = HTTPResponse.ContentLength;
+            long startBytes = AttemptDownloadResume(url, savePath, request, contentLength);
             // -1 means End has already run: either the file is already complete or the resume
             // failed.
             if (startBytes == -1)
@@ -148,7 +148,7 @@ namespace Fuse.Communications
             }
 
             //Get Response Data Stream
-            int totalBytesDownloaded = 0;
+            long totalBytesDownloaded = 0;
             using (Stream stream = HTTPResponse.GetResponseStream())
             {
                 if (stream.CanTimeout) stream.ReadTimeout = DATASTREAM_TIMEOUT; // this runtime's HTTP response stream has no read timeout
@@ -166,17 +166,17 @@ namespace Fuse.Communications
         }
         //End of function HandleHTTPFileRequest...
 
-        private int HandleFileRequest(string url, string savePath, FileWebRequest request)
+        private long HandleFileRequest(string url, string savePath, FileWebRequest request)
         {
             FileResponse = GetFileResponse(request); //Waits for Response...
             if (FileResponse == null)
             {
                 return 0;
             }
-            int totalBytesDownloaded = 0;
+            long totalBytesDownloaded = 0;
             using (Stream stream = FileResponse.GetResponseStream())
             {
-                totalBytesDownloaded = ReadDataStream(url, savePath, stream, (int)stream.Length, 0); //Read Data...
+                totalBytesDownloaded = ReadDataStream(url, savePath, stream, stream.Length, 0); //Read Data...
             }
 
             //Check if file was cancelled...
@@ -190,9 +190,9 @@ namespace Fuse.Communications
         }
         //End of function HandleFileRequest...
 
-        private int AttemptDownloadResume(string url, string savePath, HttpWebRequest request, int contentLength)
+        private long AttemptDownloadResume(string url, string savePath, HttpWebRequest request, long contentLength)
         {
-            int bytesAlreadyDownloaded = 0;
+            long bytesAlreadyDownloaded = 0;
 
             //Check if similar file exists...
             FileInfo info = new FileInfo(savePath);
@@ -204,7 +204,7 @@ namespace Fuse.Communications
             }
             else
             {
-                bytesAlreadyDownloaded = (int)info.Length; //File Exists and big enough for consideration...
+                bytesAlreadyDownloaded = info.Length; //File Exists and big enough for consideration...
             }
             //End Check if file exists...
 
@@ -261,19 +261,19 @@ namespace Fuse.Communications
                 return -1;
             }
 
-            Debug.Log("Resuming previous download of URL: " + url + " at byte: " + bytesAlreadyDownloaded + " with remaining bytes of: " + int.Parse(HTTPResponse.GetResponseHeader("Content-Length")));
+            Debug.Log("Resuming previous download of URL: " + url + " at byte: " + bytesAlreadyDownloaded + " with remaining bytes of: " + HTTPResponse.ContentLength);
             return bytesAlreadyDownloaded;
         }
         //End of function AttemptDowloadResume...
 
         //Download Handler
-        private int ReadDataStream(string url, string savePath, Stream stream, int contentSize, int startBytes)
+        private long ReadDataStream(string url, string savePath, Stream stream, long contentSize, long startBytes)
         {
             // Once data flows, earlier retries no longer count, so End on a later failure will
             // report completion.
             retryCount = 0; //Reset Retry Count
             Debug.Log("Started to Read Data Stream from: " + url + " of Size: " + contentSize + " bytes");
-            int resultBytes = startBytes;
+            long resultBytes = startBytes;
 
             //Make Folder Directory if it doesn't already exist.
             FileInfo info = new FileInfo(savePath);
@@ -311,8 +311,8 @@ namespace Fuse.Communications
                     targetFileStream.Write(buffer, 0, numBytesRead);
                     resultBytes += numBytesRead;
                     // Progress is measured against the first response's Content-Length. For
-                    // example, 600KB read out of 1MB gives 0.6.
-                    _progress = (float)resultBytes / totalBytes;
+                    // example, 600KB read out of 1MB gives 0.6. With no Content-Length it stays 0.
+                    if (totalBytes > 0) _progress = (float)resultBytes / totalBytes;
                     if (statusCB != null)
                     {
                         statusCB(this, false); // We are not done yet...

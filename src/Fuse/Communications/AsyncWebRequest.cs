@@ -189,9 +189,11 @@ namespace Fuse.Communications
             }
             catch (Exception e)
             {
-                // Exceptions give no status code, so Ambiguous stands in to mean a connection
-                // failure.
-                _statusCode = HttpStatusCode.Ambiguous; //EX code for internet connection issue...
+                // An error status (404, 500 ...) comes as a WebException holding the response;
+                // other exceptions give no status code, so Ambiguous stands in to mean a
+                // connection failure.
+                HttpWebResponse errorResponse = (e is WebException) ? ((WebException)e).Response as HttpWebResponse : null;
+                _statusCode = (errorResponse != null) ? errorResponse.StatusCode : HttpStatusCode.Ambiguous; //EX code for internet connection issue...
                 End("HttpWebResponse " + e.Message + " for url: " + request.Address, true);
             }
             if (httpResponse != null)
