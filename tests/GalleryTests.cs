@@ -81,9 +81,11 @@ namespace Tests
                 Assert.Equal(900f, Frame("pu").rectTransform.sizeDelta.x, 1);
                 Assert.Equal(new Vector2(337.5f, 675f), Frame("bu").rectTransform.sizeDelta);
 
+                Texture bm = Frame("bm").texture;
                 s.Do("drag Scroll -1200 0", "wait 1");
                 Assert.Equal(new[] { 3, 4 }, Enumerable.Range(0, 8).Where(i => loader.FilesToLoad[i].FileData != null));
                 Assert.Equal("frame_front", Frame("bm").texture.name);
+                Assert.True(bm == null, "an unloaded frame's texture is destroyed");
                 Assert.Same(revealed, Frame("pu").texture);
                 Assert.Equal(400, Frame("te").texture.width);
             }

@@ -165,6 +165,10 @@ namespace Tests
             {
                 Assert.Equal(new[] { "bu", "te", "tr", "be", "bl", "all_pets", "all_pets_ja" }, IAPManager.Instance.GetItemsForRegion().Select(i => i.name));
                 Assert.Equal("all_pets", IAPManager.Instance.GetBundleForRegion().name);
+                // Japanese chosen while the store is still fading out: back on it, the list is
+                // built again for the new language.
+                s.Do("tap ParentMenuButton", "wait 0.2", "tap JapaneseButton", "wait 1.1", "tap StoreButton", "wait 1.1");
+                Assert.Equal(4, Player.Commands.Find("Content", true).GetComponentsInChildren<IAPStoreItem>().Length);
             }
             using (Session s = Portal("--lang", "ja"))
             {

@@ -132,6 +132,24 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void ASwipeToAPetNotYetBufferedAndAStartBeforeTheBufferLoadsBothGoOn()
+        {
+            using (Session s = AtPetSelect())
+            {
+                string swiped = s.Do("drag PetScroll -6000 0", "wait 2");
+                Assert.DoesNotContain("[exception]", swiped);
+                Assert.Equal("tr", GameManager.Instance.CurrentPet.Identifier);
+                Assert.Equal(new[] { null, null, "pu", "bu", "te", "tr", "be", "bl" }, Loaded());
+            }
+            using (var s = new Session("--scene", "PetSelect"))
+            {
+                s.Do("wait 3", "drag PetScroll -600 0", "wait 1.5");
+                Assert.DoesNotContain("[exception]", s.Output);
+                Assert.Equal(3, MultiplePetController.Instance.CurrentPetIndex);
+            }
+        }
+
         /// <summary>A resource manager whose loads arrive when the test says.</summary>
         private sealed class Loads : IResourceManager
         {

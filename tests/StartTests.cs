@@ -58,6 +58,8 @@ namespace Tests
             using (var s = Session.At(data))
             {
                 Assert.DoesNotContain("StoreNoticePopup", s.Do("wait 3", "show"));
+                // Nothing to show: the controller goes once the device says it is not muted.
+                Assert.Null(GameObject.Find("WarningPopupController"));
             }
         }
 

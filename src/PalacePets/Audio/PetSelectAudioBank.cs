@@ -19,7 +19,8 @@ namespace PalacePets.Audio
         private Dictionary<string, AudioClip> petDictionary;
         public AudioClip PetSelectVO;
 
-        private void Start()
+        // Built in Awake, so a bank just instantiated can be looked up in the same frame.
+        private void Awake()
         {
             petDictionary = new Dictionary<string, AudioClip>();
             PopulateDictionary();

@@ -52,8 +52,7 @@ namespace PalacePets.Audio
             else
             {
                 LoadPetSelectBank();
-                // The retry passes no playChime, so it falls back to true.
-                PlayPetSelect(petCode, OnStart, OnEnd);
+                PlayPetSelect(petCode, OnStart, OnEnd, playChime);
             }
         }
 

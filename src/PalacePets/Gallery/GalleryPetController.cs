@@ -30,6 +30,9 @@ namespace PalacePets.Gallery
 
         [SerializeField] private RenmeVia.Helpers.Loading.DynamicFileLoader fileLoader;
 
+        // The textures made from loaded screenshots, by index, destroyed when their frame unloads.
+        private readonly Dictionary<int, Texture2D> frameTextures = new Dictionary<int, Texture2D>();
+
         public void LoadPetSelect()
         {
             AnalyticsHelper.LogNavigationAction(PetNames[scrollRectSnap.selectedIndex] + "_gallery", "home_button", "pet_selection");
@@ -101,6 +104,18 @@ namespace PalacePets.Gallery
             Texture2D texture = new Texture2D(100, 100);
             texture.LoadImage(data);
             petFrame.SetFrameTexture(texture); 
+            ReleaseFrameTexture(index);
+            frameTextures[index] = texture;
+        }
+
+        void ReleaseFrameTexture(int index)
+        {
+            Texture2D texture;
+            if (frameTextures.TryGetValue(index, out texture))
+            {
+                Destroy(texture);
+                frameTextures.Remove(index);
+            }
         }
 
         void OnPetFrameUnloaded(int index)
@@ -117,6 +132,7 @@ namespace PalacePets.Gallery
             }
 
             petFrame.SetFrameTexture(texToUse);
+            ReleaseFrameTexture(index);
         }
 
         private void LoadIndex(int index)
@@ -135,6 +151,10 @@ namespace PalacePets.Gallery
             {
                 fileLoader.OnFileLoaded -= OnPetFrameLoaded;
                 fileLoader.OnFileUnloaded -= OnPetFrameUnloaded;
+            }
+            foreach (Texture2D texture in frameTextures.Values)
+            {
+                Destroy(texture);
             }
         }
 

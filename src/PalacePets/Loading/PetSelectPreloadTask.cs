@@ -56,9 +56,12 @@ namespace PalacePets.Loading
                 // "unlocked/abc_select_u".
                 var id = string.Format("{0}/{1}{2}", folder, pet.Identifier, suffix);
                 loadIDs.Add(id);
+            }
 
-                // OnLoaded may run before the loop ends, so loadIDs must already hold this ID when
-                // the request is made.
+            // A cached image calls OnLoaded at once, so every ID is listed before the first
+            // request; else the list would empty, and the task complete, after the first one.
+            foreach (var id in loadIDs.ToArray())
+            {
                 ResourceManager.Instance.LoadAsset(id, true, OnLoaded);
             }
         }

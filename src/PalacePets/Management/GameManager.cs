@@ -46,9 +46,8 @@ namespace PalacePets.Management
                 {
                     var fileName = Path.GetFileName(legacyDocument);
                     var destFileName = Path.Combine(oldPath, fileName);
-                    // File.Move throws if the destination already exists, which would stop the
-                    // rest of Awake.
-                    File.Move(legacyDocument, destFileName);
+                    // A file of the same name left by an interrupted earlier upgrade is replaced.
+                    File.Move(legacyDocument, destFileName, true);
                 }
             }
         }

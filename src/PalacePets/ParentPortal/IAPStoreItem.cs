@@ -106,8 +106,11 @@ namespace PalacePets.ParentPortal
             if (manager != null && this.ParentPage != null)
             {
                 IAPItem itemToBuy = manager.GetItemByIdentifier(ItemID);
-                // Throws if ItemID matches no item, because the result is used without a null
-                // check.
+                // An ItemID that matches no item (the catalogue not loaded yet) does nothing.
+                if (itemToBuy == null)
+                {
+                    return;
+                }
                 if (itemToBuy.Purchased)
                 {
                     if (itemToBuy.petIDs.Length > 0)

@@ -163,10 +163,11 @@ namespace PalacePets.ParentPortal
         {
             Prime31.IAP.restoreTransactionsFinishedEvent -= OnRestoreComplete;
             Prime31.IAP.restoreTransactionsFailedEvent -= OnRestoreFailed;
-            // Clears content when the language has changed
+            // Clears content when the language has changed; no language is recorded, so OnEnable
+            // populates it again
             if(LanguageManager.Instance != null && currentLanguage != LanguageManager.Instance.CurrentlyLoadedCulture)
             {
-                currentLanguage = LanguageManager.Instance.CurrentlyLoadedCulture;
+                currentLanguage = null;
                 
                 ClearContent();
             }

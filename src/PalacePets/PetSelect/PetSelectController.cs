@@ -195,8 +195,7 @@ namespace PalacePets.PetSelect
 
         private void LoadPetScene()
         {
-            // This reads currentPetIndex, which OnSwipedTo only keeps up to date after the initial
-            // pet has loaded.
+            // This reads currentPetIndex, which OnSwipedTo keeps up to date from the first swipe.
             PetModel pet = PetSuite.Instance.GetPetByIndex(currentPetIndex);
             GameManager.Instance.CurrentPet = pet;
             GameManager.Instance.SceneData = new MultiplePetSceneData { TargetPetName = pet.Name };
@@ -226,8 +225,8 @@ namespace PalacePets.PetSelect
 
         private void OnPetLoaded(int index)
         {
-            // The flag stays false until the buffer has loaded the starting pet; until then swipes
-            // do not change the current pet.
+            // The flag stays false until the buffer has loaded the current pet; until then swipes
+            // change only the current index.
             if(!hasLoadedInitialPet)
             {
                 hasLoadedInitialPet = (index == currentPetIndex);
@@ -257,9 +256,11 @@ namespace PalacePets.PetSelect
         private void OnPetDestroy(int index)
         {
             // The current pet is never destroyed, so it stays on screen while the buffer moves on.
-            if(index != currentPetIndex)
+            // A panel whose pet failed to load has nothing to destroy.
+            Pet pet = petPanels[index].GetComponentInChildren<Pet>();
+            if(index != currentPetIndex && pet != null)
             {
-                Destroy(petPanels[index].GetComponentInChildren<Pet>().gameObject);
+                Destroy(pet.gameObject);
             }
         }
 
@@ -269,9 +270,9 @@ namespace PalacePets.PetSelect
             // The buffer recentres on the new page, which may load neighbours and unload pets that
             // drop out of its width.
             buffer.SetIndex(newIndex);
+            currentPetIndex = newIndex;
             if(hasLoadedInitialPet)
             {
-                currentPetIndex = newIndex;
                 PetModel pet = PetSuite.Instance.GetPetByIndex(currentPetIndex);
                 GameManager.Instance.CurrentPet = pet;
                 GameManager.Instance.SceneData = new MultiplePetSceneData { TargetPetName = pet.Name };
@@ -280,8 +281,6 @@ namespace PalacePets.PetSelect
 
         private void Start()
         {
-            // This needs the panel at currentPetIndex to already hold a Pet; an empty panel throws
-            // here.
             LogPetViewAction(currentPetIndex);
             PetModel pet = PetSuite.Instance.GetPetByIndex(currentPetIndex);
             scrollSnap.SelectedItemChanged += OnSwipedTo;
@@ -308,10 +307,9 @@ namespace PalacePets.PetSelect
 
         private void LogPetViewAction(int index)
         {
-            // Logging assumes the panel already holds a loaded Pet; an empty panel throws a null
-            // reference.
-            Pet pet = petPanels[index].GetComponentInChildren<Pet>();
-            AnalyticsHelper.LogPageViewAction(pet.Model.Name + "_selection");
+            // The name comes from the suite, so a panel whose pet is still loading is logged too.
+            PetModel pet = PetSuite.Instance.GetPetByIndex(index);
+            AnalyticsHelper.LogPageViewAction(pet.Name + "_selection");
         }
 
         #endregion

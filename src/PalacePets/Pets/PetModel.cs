@@ -76,10 +76,10 @@ namespace PalacePets.Pets
 
         // The colour of this pet
         [SerializeField]
-        private Color color = new Color(255f, 255f, 255f, 255f);
+        private Color color = new Color(1f, 1f, 1f, 1f);
 
         [SerializeField]
-        private Color galleryColor = new Color(255f, 255f, 255f, 255f);
+        private Color galleryColor = new Color(1f, 1f, 1f, 1f);
         #endregion
 
         #region PROPERTIES
@@ -281,8 +281,8 @@ namespace PalacePets.Pets
         /// <returns>The identifier from name.</returns>
         private string GetIdentifierFromName()
         {
-            // This writes the name back without spaces, so Name changes once this has run.
-            name = name.Replace(" ", string.Empty);
+            // The spaces are dropped from a copy; Name itself stays as it is.
+            string name = this.name.Replace(" ", string.Empty);
             if(string.IsNullOrEmpty(name) || name.Length < 2)
             {
                 Debug.LogWarning("<color=red>Pet's name is not set (properly). Cannot deduce pet identifier.</color>");

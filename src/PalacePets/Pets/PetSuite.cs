@@ -83,10 +83,8 @@ namespace PalacePets.Pets
         /// </summary>
         public int GetPetIndexByName(string name, bool useCurrentLanguage = true)
         {
-            // Passes true regardless of the caller's flag, so with useCurrentLanguage false the
-            // pet is looked up in the full list but indexed in the filtered one, giving -1 when it
-            // is excluded.
-            return IndexOf(GetPetByName(name, useCurrentLanguage), true);
+            // The pet is looked up and indexed in the same list.
+            return IndexOf(GetPetByName(name, useCurrentLanguage), useCurrentLanguage);
         }
 		
 		/// <summary>

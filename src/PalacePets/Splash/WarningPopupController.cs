@@ -87,6 +87,9 @@ namespace PalacePets.Splash
             {
                 volumeWarningPopup.SetActive(true);
             }
+
+            //Try to kill the object, in case every popup is already closed
+            DestroySafely();
         }
         #endregion
 
