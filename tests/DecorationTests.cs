@@ -80,6 +80,12 @@ namespace Tests
                 Assert.Contains("play traydown at point", s.NextPage());
                 Assert.Equal(-420f, s.Find<RectTransform>("Tray").anchoredPosition.y);
                 Assert.True(s.Find<Transform>("DecorationCanvas/Accessories").gameObject.activeSelf);
+
+                // Another tab, then a swipe away while the first panel is still going down: the
+                // tray ends down with nothing left to slide up.
+                s.Do("tap AccessoryTab", "wait 1", "tap ToolsTab", "drag PresetsButton 600 0");
+                Assert.DoesNotContain("[exception]", s.Do("wait 2"));
+                Assert.Equal(-420f, s.Find<RectTransform>("Tray").anchoredPosition.y);
             }
         }
 

@@ -55,6 +55,9 @@ namespace Tests
         {
             using (var s = new Session())
             {
+                int curtainsEnded = 0;
+                CurtainAnimationEvent ended = () => curtainsEnded++;
+                RevealCurtainAnimations.CurtainAnimationEnded += ended;
                 OpenReveal(s, "pu", Dressed("pu"));
                 string pedestal = s.Do("show pet_pedestal");
                 Assert.Contains("pu sprite=pu_reveal animator=Idle", pedestal);
@@ -67,7 +70,11 @@ namespace Tests
                 s.Do("wait 3");
                 Assert.True(Vector3.Distance(new Vector3(2700, 768), At(s, "RightCurtain")) < 1f);
                 Assert.True(Vector3.Distance(new Vector3(-652, 768), At(s, "LeftCurtain")) < 1f);
+                // The button travels down over its movement time once the curtains have opened.
+                s.Do("wait 4");
                 Assert.Equal(buttonFrom.y - 100f, At(s, "GalleryButton").y, 1);
+                RevealCurtainAnimations.CurtainAnimationEnded -= ended;
+                Assert.Equal(1, curtainsEnded);
                 Assert.Equal(7.68f, Camera.main.orthographicSize, 2);
 
                 string pressed = s.Do("press 1000 700", "move 1100 760", "wait 0.3", "show GestureParticles");

@@ -54,6 +54,9 @@ namespace Tests
                 Assert.StartsWith("[b]P[/b]umpkin", pg1);
                 Assert.Equal("P", drop.text);
                 Assert.EndsWith(pg1.Substring("[b]P[/b]".Length), page.text);
+                // The padding is measured at the first letter, past the size tag: it already
+                // clears the drop capital, so no space is added before the tag.
+                Assert.StartsWith("  <size=16> </size> umpkin", page.text);
                 Assert.Contains("play pu_en_story_p1 on DX", opened);
                 // The body starts past the drop capital, which sits at the start of its first line.
                 Rect capital = Glyph(drop, 0), line = Glyph(page, 0);

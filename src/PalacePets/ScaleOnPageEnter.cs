@@ -64,11 +64,9 @@ namespace PalacePets
                 //Only adjust the pet when we are moving to a new positions
                 if(PageRects[currentStoryPage].x > 0)
                 {
-                    // The timer advances by deltaTime / ZoomTweenTime, so it reaches 1 after
-                    // ZoomTweenTime seconds. The clamp only caps it at ZoomTweenTime, so timer /
-                    // ZoomTweenTime goes from 0 to 1 over ZoomTweenTime squared seconds. With the
-                    // default of 6 that is 36 seconds.
-                    timer = Mathf.Clamp(timer + Time.deltaTime / ZoomTweenTime, 0, ZoomTweenTime);
+                    // The timer counts seconds up to ZoomTweenTime, so timer / ZoomTweenTime goes
+                    // from 0 to 1 over ZoomTweenTime seconds.
+                    timer = Mathf.Clamp(timer + Time.deltaTime, 0, ZoomTweenTime);
                     if (SetScaleAsWell)
                     {
                         // Lerping from the current value rather than a fixed start compounds each

@@ -260,7 +260,7 @@ namespace PalacePets
 
             /// <summary>
             /// For Japanese, this puts a space between every character of each page, so the text
-            /// can wrap at any character. Any prefix up to the last "]" is kept as it is. The
+            /// can wrap at any character. Any prefix up to the first "[/b]" is kept as it is. The
             /// method returns true when it has set PagesText itself.
             /// </summary>
             private bool AutoZeroWidthSpaceForJapanese(List<string> pagesText)
@@ -275,12 +275,12 @@ namespace PalacePets
                         string newText = string.Empty;
                         string specialtagPrefix = string.Empty;
                         string textBody = page;
-                        // Only the "[b]" tag triggers the split. The split point is the last "]"
-                        // anywhere in the page, so any bracket later in the body moves it.
+                        // Only the "[b]" tag triggers the split. The split point is the end of the
+                        // first "[/b]", so the body after it is spaced.
                         if(page.Contains("[b]"))
                         {
                             //Find last character of tag
-                            int lastRelevantChar = page.LastIndexOf("]");
+                            int lastRelevantChar = page.IndexOf("[/b]") + "[/b]".Length - 1;
                             specialtagPrefix = page.Substring(0, lastRelevantChar + 1);
                             textBody = page.Substring(lastRelevantChar + 1);
                         }

@@ -54,12 +54,13 @@ namespace PalacePets.Decoration
                 {
                     distance = Vector2.Distance((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition), initialTouchPosition);
 
-                    // combed limits this to one comb per drag. The sound still plays on every
-                    // frame where the comb conditions hold.
+                    // combed limits this to one comb per drag; the sound plays once the comb has
+                    // started, not while the part's previous comb still runs.
                     if (distance > mintouchDistance && !combed)
                     {
                         PlayCombAnim();
-                        (AudioManager.Instance as DecorationAudioManager).PlayBrush();
+                        if (combed)
+                            (AudioManager.Instance as DecorationAudioManager).PlayBrush();
                     }
                 }
             }

@@ -71,6 +71,7 @@ namespace PalacePets.Decoration
         {
             AudioManager.Instance.GeneralSFXLoopStop(true);
             isPlayingAudio = false;
+            lastTouched = null;
         }
 
         public void Build(string petId)

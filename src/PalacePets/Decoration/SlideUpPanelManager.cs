@@ -90,6 +90,8 @@ namespace PalacePets.Decoration
             activePanel.GetComponent<SlideUpPanel>().ButtonSetInteratable(true);
             
             activePanel = null;
+            // A panel still waiting to slide up is dropped with it.
+            setContent = false;
         }
 
         public void SwapSlideUpPanelContents()

@@ -86,8 +86,14 @@ namespace PalacePets.Reveal
             }
             else
             {
-                // The random reuse does not increase the count, keeping it at most Length - 1.
-                particleSystems[Random.Range(0, particleSystems.Length)].Activate();
+                // The random reuse counts a system only when it was not already running, so each
+                // end matches a counted start.
+                GestureParticle reused = particleSystems[Random.Range(0, particleSystems.Length)];
+                if (!reused.Activated)
+                {
+                    particlesActivated++;
+                }
+                reused.Activate();
             }
         }
 

@@ -117,15 +117,14 @@ namespace PalacePets.Reveal
                     }
 
                     // Calculate New Position
-                    float dt = Time.fixedDeltaTime;
+                    float dt = Time.deltaTime;
                     // x = r* cos(theta) + center.x
                     // y = r* sin(theta) + center.y
                     // u = r* theta / time
                     // w = theta / time
 
                     theta += angularSpeed * dt;
-                    // With radiusGrowth 10 and disableRadius 7 and a fixed step of 0.02, the
-                    // spiral lasts 35 frames.
+                    // With radiusGrowth 10 and disableRadius 7, the spiral lasts 0.7 seconds.
                     currentRadius += radiusGrowth * dt;
                     float cosTheta = Mathf.Cos(theta);
                     float sinTheta = Mathf.Sin(theta);

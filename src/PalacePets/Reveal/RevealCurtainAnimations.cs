@@ -86,8 +86,8 @@ namespace PalacePets.Reveal
                 // Ends as soon as either curtain is within one unit.
                 if (sqrD1 < 1 || sqrD2 < 1)
                 {
-                    // The flag stays false, so the event fires on every later frame.
-                    animationEnded = false;
+                    // Set once, so the event fires once and the damping stops.
+                    animationEnded = true;
                     if (CurtainAnimationEnded != null)
                     {
                         CurtainAnimationEnded();

@@ -130,9 +130,10 @@ namespace PalacePets.Reveal
                 TargetPetName = pet.Name
             };
 
-            //Set to null
+            //Set to null, and free this capture's render texture
             RenderTexture.active = null;
             screenshotCamera.targetTexture = null;
+            Destroy(screenshotCapture);
 
             //Notify listeners
             postScreenshotEvent.Invoke();

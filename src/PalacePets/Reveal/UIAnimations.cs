@@ -39,7 +39,7 @@ namespace PalacePets.Reveal
 			// axis ends the movement.
 			if (Mathf.Abs (galleryButton.position.y - movementPositions [1].y) != 0 && stoppedAnimation == false) {
 				//Do the interpolation
-				galleryButton.position = Vector3.SmoothDamp (galleryButton.position, movementPositions [1], ref velocityTest, movementTime * Time.deltaTime);
+				galleryButton.position = Vector3.SmoothDamp (galleryButton.position, movementPositions [1], ref velocityTest, movementTime);
 			}
 			else {
 				// Once stopped, later curtain events set allowAnimation but the button never moves

@@ -78,14 +78,14 @@ namespace PalacePets.Story
             string inputString = textObject.text;
             string stringsToRemove = "**";
 
-            // Both markers become "**" so one Split can cut on '*'. For "[b]Once[/b] upon a time"
-            // the words are "Once" and " upon a time".
+            // Both markers become "**" so one Split can cut on them. For "[b]Once[/b] upon a time"
+            // the words are "Once" and " upon a time"; the second word keeps the rest of the page.
             inputString = inputString.Replace( "[b]", stringsToRemove );
             inputString = inputString.Replace( "[/b]", stringsToRemove ); 
 
             // Empty entries are dropped, so text with no markers yields one word and is left
             // unchanged.
-            string[] words = inputString.Split( stringsToRemove.ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries );
+            string[] words = inputString.Split( new[] { stringsToRemove }, 2, System.StringSplitOptions.RemoveEmptyEntries );
 
             if( words.Length > 1 )
             {
@@ -321,7 +321,12 @@ namespace PalacePets.Story
                 int firstLetterIndex = 0;
                 for( int i = 0; i < textObject.text.Length; i++ )
                 {
-                    if( textObject.text[ i ] != ' ' )
+                    // A rich-text tag, such as the size tag of the padding, draws no glyph.
+                    if( textObject.text[ i ] == '<' && textObject.text.IndexOf( '>', i ) > i )
+                    {
+                        i = textObject.text.IndexOf( '>', i );
+                    }
+                    else if( textObject.text[ i ] != ' ' )
                     {
                         firstLetterIndex = i;
                         break;

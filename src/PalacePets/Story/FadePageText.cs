@@ -47,9 +47,9 @@ namespace PalacePets.Story
 		{
 			if( fadingState == EFadingState.FadingIn || fadingState == EFadingState.FadingOut )
 			{
-				// The timer is already divided by FadeTime, and the curves are evaluated at timer
-				// / FadeTime. This only runs from 0 to 1 over the fade when FadeTime is 1.
-				timer += Time.deltaTime / FadeTime;
+				// The timer counts seconds, and the curves are evaluated at timer / FadeTime, which
+				// runs from 0 to 1 over FadeTime seconds.
+				timer += Time.deltaTime;
 
 				if( fadingState == EFadingState.FadingIn )
 				{

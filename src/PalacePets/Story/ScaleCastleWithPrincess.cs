@@ -50,7 +50,7 @@ namespace PalacePets.Story
 		void Update()
 		{
 			// The timer only advances from page 2 on, so on page 1 the lerps stay at their
-			// starting weight.
+			// starting weight. It runs from 0 to 1 over the princess's ZoomTweenTime.
 			if( Singleton<StoryController>.Instance.CurrentPage >= 2 )
 			{
 				timer = Mathf.Clamp01( timer + Time.deltaTime / princessPage2.ZoomTweenTime );
@@ -60,13 +60,13 @@ namespace PalacePets.Story
 			Vector2 TargetSize = new Vector2( targetPosition.width, targetPosition.height );
 
 			//  Scale
-			rectTransform.localScale = Vector3.Lerp( rectTransform.localScale, targetScale, princessPage2.TweenCurve.Evaluate( timer / princessPage2.ZoomTweenTime ) );
+			rectTransform.localScale = Vector3.Lerp( rectTransform.localScale, targetScale, princessPage2.TweenCurve.Evaluate( timer ) );
 
 			// Reposition
-			rectTransform.anchoredPosition = Vector2.Lerp( rectTransform.anchoredPosition, TargetAnchordPosition, princessPage2.TweenCurve.Evaluate( timer / princessPage2.ZoomTweenTime ) );
+			rectTransform.anchoredPosition = Vector2.Lerp( rectTransform.anchoredPosition, TargetAnchordPosition, princessPage2.TweenCurve.Evaluate( timer ) );
 
 			// Resize
-			rectTransform.sizeDelta = Vector2.Lerp( rectTransform.sizeDelta, TargetSize, princessPage2.TweenCurve.Evaluate( timer / princessPage2.ZoomTweenTime ) );
+			rectTransform.sizeDelta = Vector2.Lerp( rectTransform.sizeDelta, TargetSize, princessPage2.TweenCurve.Evaluate( timer ) );
 
 		}
 

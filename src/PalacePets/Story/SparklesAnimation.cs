@@ -18,10 +18,10 @@ namespace PalacePets.Story
 
         private void Start() {
             sparkleGroups = GetComponentsInChildren<CanvasGroup>();
-            // With fewer than two groups, Update still runs; with zero groups the modulo and the
-            // array index would fail.
+            // With fewer than two groups there is nothing to animate, so Update is turned off.
             if (sparkleGroups.Length < 2) {
                 Debug.LogError("Not enough layers for sparkling effect",this);
+                enabled = false;
                 return;
             }
 

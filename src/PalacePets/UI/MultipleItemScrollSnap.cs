@@ -67,8 +67,9 @@ namespace PalacePets.UI
                         // when scrolling right and paging down, currentChild doesn't get updated in the click events, so do that here.
                         currentChild = closetIndex;
 
-                        // With 5 children and closetIndex 3, childX is 3 / 4 = 0.75.
-                        childX = (float)currentChild / (float)(childCount - 1);
+                        // With 5 children and closetIndex 3, childX is 3 / 4 = 0.75; a single child
+                        // sits at 0.
+                        childX = childCount > 1 ? (float)currentChild / (float)(childCount - 1) : 0.0f;
                         childPosition = new Vector2(childX, scrollRect.normalizedPosition.y);
 
                         hasSetChild = true;
@@ -79,7 +80,7 @@ namespace PalacePets.UI
                     // on reaching a normalised position of the transform, then stop
                     if (Mathf.Abs(scrollRect.horizontalNormalizedPosition - childX) < thresholdSnapDistance)
                     {
-                        scrollRect.normalizedPosition = new Vector2(childX, 0.0f);
+                        scrollRect.normalizedPosition = childPosition;
                         scrollRect.StopMovement();
                         scrollState = ScrollState.Idle;
                         UpdateScrollInfo();
@@ -103,13 +104,14 @@ namespace PalacePets.UI
 
                 // With 5 children at x 0.6 the raw index is 2.4: positive velocity gives 2, zero
                 // or negative velocity gives 3.
+                // Clamped, as elastic overscroll carries x past 0 or 1.
                 int flooredIndex = Mathf.FloorToInt(position.x * (childCount - 1));
-                return flooredIndex;
+                return Mathf.Clamp(flooredIndex, 0, childCount - 1);
             }
             else
             {
                 int ceiledIndex = Mathf.CeilToInt(position.x * (childCount - 1));
-                return ceiledIndex;
+                return Mathf.Clamp(ceiledIndex, 0, childCount - 1);
             }
         }
 

@@ -16,7 +16,9 @@ namespace PalacePets.UI
 
         public void SetPixelDragThreshold(int value)
         {
-            GetComponent<UnityEngine.EventSystems.EventSystem>().pixelDragThreshold = (int)(value * (Screen.dpi / BASE_DPI));
+            // A device that reports no dpi keeps the threshold as it is.
+            float dpi = Screen.dpi > 0 ? Screen.dpi : BASE_DPI;
+            GetComponent<UnityEngine.EventSystems.EventSystem>().pixelDragThreshold = (int)(value * (dpi / BASE_DPI));
         }
 
         void Awake()

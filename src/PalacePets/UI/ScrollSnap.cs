@@ -62,9 +62,10 @@ namespace PalacePets.UI
         protected float velocity;
 
         /// <summary>
-        /// Stops one release being handled twice before the next ClickStart.
+        /// Stops one release being handled twice before the next ClickStart, or at all before the
+        /// first one.
         /// </summary>
-        protected bool hasFiredClickedExit = false;
+        protected bool hasFiredClickedExit = true;
 
 
         /* Events */
@@ -234,8 +235,9 @@ namespace PalacePets.UI
 
         protected void HandleMidpoint(Vector2 position)
         {
-            // Rounds to the nearest item: with 5 items, x 0.4 gives 1.6 and so item 2.
-            int currentChild = Mathf.RoundToInt(position.x * (childCount - 1));
+            // Rounds to the nearest item: with 5 items, x 0.4 gives 1.6 and so item 2. Elastic
+            // overscroll past either end counts as the end item.
+            int currentChild = Mathf.Clamp(Mathf.RoundToInt(position.x * (childCount - 1)), 0, childCount - 1);
 
             if (currentChild != this.currentChild)
             {
@@ -459,8 +461,7 @@ namespace PalacePets.UI
 
             if (ScrollItemMidpointData != null)
             {
-                // Only the index is known here, so the transform is null and the position 0.
-                ScrollData midpointInfo = new ScrollData(null, 0.0f, index);
+                ScrollData midpointInfo = new ScrollData(GetItem(index), GetItemNormalizedPosition(index), index);
                 ScrollItemMidpointData(midpointInfo);
             }
 
