@@ -161,7 +161,7 @@ namespace Tests
         [InlineData("$1,234", "USD", "1234")]
         [InlineData("¥120", "JPY", "120")]
         [InlineData("1,234.500 BHD", "BHD", "1234.5")]
-        [InlineData("CLF 1,2345", "CLF", "1.23")]
+        [InlineData("CLF 1,2345", "CLF", "1.2345")]
         public void PriceIsReadWithTheCurrencysDecimals(string price, string currency, string expected)
         {
             Assert.Equal(decimal.Parse(expected, System.Globalization.CultureInfo.InvariantCulture), AnalyticsHelper.GetPriceValue(price, currency));

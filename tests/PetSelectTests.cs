@@ -150,6 +150,24 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void ABundleAskedForTwiceIsHandedToEveryCallerAndStaysLoaded()
+        {
+            using (var s = new Session())
+            {
+                s.Do("wait 1");
+                var got = new List<AssetBundle>();
+                AssetBundleCatalogue.Instance.LoadAssetBundle("shared", got.Add);
+                AssetBundleCatalogue.Instance.LoadAssetBundle("shared", got.Add);
+                s.Do("wait 0.1");
+                AssetBundleCatalogue.Instance.LoadAssetBundle("shared", got.Add);
+                s.Do("wait 0.1");
+                Assert.Equal(3, got.Count);
+                Assert.NotNull(AssetBundleCatalogue.Instance["shared"].Bundle);
+                Assert.All(got, b => Assert.Same(AssetBundleCatalogue.Instance["shared"].Bundle, b));
+            }
+        }
+
         /// <summary>A resource manager whose loads arrive when the test says.</summary>
         private sealed class Loads : IResourceManager
         {

@@ -288,6 +288,13 @@ namespace Tests
                 s.Do("wait 0.2");
                 Assert.Equal(new[] { 0, 1 }, new[] { first, second });
                 Assert.Equal(0f, TimerManager.Instance.GetNormalizedProgress("t"));
+
+                // A once-off timer whose callback puts a new timer in its place leaves that one
+                // registered.
+                int replaced = 0;
+                new Timer("r", 0.2f, () => new Timer("r", 0.2f, () => replaced++, true, TimerType.OnceOff, true), true);
+                s.Do("wait 0.6");
+                Assert.Equal(1, replaced);
             }
         }
     }

@@ -142,7 +142,8 @@ namespace RenmeVia.Helpers.Loading
 
         public void StartLoadingBundle(Action<AssetBundle> callback)
         {
-            this.callback = callback;
+            // A request made while an earlier one is still loading is called back too.
+            this.callback += callback;
             Singleton<AssetBundleCatalogue>.Instance.StartCoroutine(LoadCoroutine());
         }
 
@@ -222,8 +223,12 @@ namespace RenmeVia.Helpers.Loading
                 CopyCoroutine();
             }
 
-            //Check if assets are already just copied in the abstract persistence path.
-            loadedBundle = AssetBundle.LoadFromFile(GetBundlePath());
+            //Check if assets are already just copied in the abstract persistence path. A bundle still
+            //loaded is handed on as it is, as loading it again would fail.
+            if (loadedBundle == null)
+            {
+                loadedBundle = AssetBundle.LoadFromFile(GetBundlePath());
+            }
             yield return null;
 
             if (callback != null)

@@ -45,8 +45,10 @@ namespace RenmeVia.Helpers.Localization
         /// </summary>
         protected override void Start ()
         {
-            // get the audioObject before calling base and using LanguageManager to set it
-            audioObject = GetComponent<AudioClip>();
+            // get the audioObject (the clip of this object's AudioSource, as an AudioClip is no
+            // component) before calling base and using LanguageManager to set it
+            AudioSource source = GetComponent<AudioSource>();
+            audioObject = source != null ? source.clip : null;
 
             base.Start();
         }

@@ -105,13 +105,13 @@ namespace RenmeVia.Helpers.Localization
 
 			if (texPressed == null)
 			{
-				Debug.LogFormat("Missing texture for key = {0}", localizedKeyPressed);
+				Debug.LogFormat("Missing texture for key = {0}", LocalizedKeyPressed);
 				return;
 			}
 
 			//set the button style.
-			buttonObject.image.sprite = Sprite.Create(tex, new Rect(0,0, tex.width, tex.height), new Vector2(tex.width/2, tex.height/2));
-			buttonStates.pressedSprite = Sprite.Create(texPressed, new Rect(0,0, texPressed.width, texPressed.height), new Vector2(texPressed.width/2, texPressed.height/2));
+			buttonObject.image.sprite = Sprite.Create(tex, new Rect(0,0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+			buttonStates.pressedSprite = Sprite.Create(texPressed, new Rect(0,0, texPressed.width, texPressed.height), new Vector2(0.5f, 0.5f));
 
 			//set the button states.
 			buttonObject.spriteState = buttonStates;

@@ -64,7 +64,8 @@ namespace RenmeVia.Helpers.Localization
         protected override void OnChangeLanguage( LanguageManager languageManager )
         {
             this.imageObject.texture = LanguageManager.Instance.GetTexture(LocalizedKey) as Texture2D;
-            if (setNativeAspectOnLoad)
+            // A key with no texture in this language leaves the aspect as it is.
+            if (setNativeAspectOnLoad && this.imageObject.texture != null)
             {
                 SetNativeAspect();
             }
@@ -82,7 +83,7 @@ namespace RenmeVia.Helpers.Localization
         private void SetNativeAspect()
         {
             // Example: a 400x200 texture gives ratio 2, and the fitter then sets the height to
-            // half the width. A missing texture makes this throw.
+            // half the width.
             float aspectRatio = (float)imageObject.texture.width / imageObject.texture.height;          
             if (GetComponent<AspectRatioFitter>() == null)
             {
@@ -98,9 +99,8 @@ namespace RenmeVia.Helpers.Localization
             RectTransform rt = GetComponent<RectTransform>();
             rt.anchorMin = new Vector2(0, 0);
             rt.anchorMax = new Vector2(1, 1);
-            // Both offsets have y = -10, so the rect shifts down 10 units instead of getting an
-            // even inset.
-            rt.offsetMin = new Vector2(10, -10);
+            // An even inset of 10 units on every side.
+            rt.offsetMin = new Vector2(10, 10);
             rt.offsetMax = new Vector2(-10, -10);
         }
     }

@@ -147,8 +147,9 @@ namespace RenmeVia.Helpers.Localization
             if (GetComponent<AspectRatioFitter>() == null)
             {
                 this.gameObject.AddComponent(typeof(AspectRatioFitter));
+                GetComponent<AspectRatioFitter>().aspectMode = AspectRatioFitter.AspectMode.WidthControlsHeight;
             }
-            // Only the ratio is set here; the fitter keeps whatever aspect mode it already has.
+            // Only the ratio is set here; an existing fitter keeps whatever aspect mode it has.
             GetComponent<AspectRatioFitter>().aspectRatio = aspectRatio;
 
         }
@@ -158,7 +159,7 @@ namespace RenmeVia.Helpers.Localization
             RectTransform rt = GetComponent<RectTransform>();
             rt.anchorMin = new Vector2(0, 0);
             rt.anchorMax = new Vector2(1, 1);
-            rt.offsetMin = new Vector2(10, -10);
+            rt.offsetMin = new Vector2(10, 10);
             rt.offsetMax = new Vector2(-10, -10);
         }
 

@@ -52,8 +52,13 @@ namespace RenmeVia.Helpers.Localization
         protected override void OnChangeLanguage( LanguageManager languageManager )
         {
             Texture2D tex  = LanguageManager.Instance.GetTexture(LocalizedKey) as Texture2D;
-            // Throws when the texture key is missing, because tex is null.
-            imageObject.sprite = Sprite.Create(tex, new Rect(0,0, tex.width, tex.height), new Vector2(tex.width/2, tex.height/2));
+            // A key with no texture in this language keeps the current sprite.
+            if (tex == null)
+            {
+                Debug.LogFormat("Missing texture for key = {0}", LocalizedKey);
+                return;
+            }
+            imageObject.sprite = Sprite.Create(tex, new Rect(0,0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
 
             Resources.UnloadUnusedAssets();
         }

@@ -207,9 +207,8 @@ namespace RenmeVia.Helpers.Systems
 			// With offset 3, "KWD 1.500" gives 1 + 500/1000 = 1.5.
 			decimal decimalValue = decimal.Parse(decimals) / (decimal)Math.Pow(10, offset);
 
-			// Rounded to two places even for three- and four-decimal currencies, so 1.2345 CLF is
-			// logged as 1.23.
-			return decimal.Round(wholeNumberValue + decimalValue, 2);
+			// Rounded to the currency's own number of decimals, so 1.2345 CLF stays 1.2345.
+			return decimal.Round(wholeNumberValue + decimalValue, offset);
 		}
 	}
 }

@@ -630,7 +630,8 @@ namespace RenmeVia.Helpers.Systems
 			{
 				// string.Equals is ordinal and case-sensitive, so names must match exactly.
 				XmlNode tmpName = matchingNodes[i].Attributes.GetNamedItem("android:name");
-				if (string.Equals(nodeName, tmpName.Value)) return true;
+				// An element with no android:name (a GL ES version feature) matches nothing.
+				if (tmpName != null && string.Equals(nodeName, tmpName.Value)) return true;
 			}
 			
 			return false;

@@ -135,7 +135,7 @@ namespace RenmeVia.Helpers.UI
 		{
 			// Creates a new Sprite covering the whole texture on every call, including each press
 			// and release in swap mode.
-			return Sprite.Create(image, new Rect(0, 0, image.width, image.height), new Vector2(image.width / 2, image.height / 2));
+			return Sprite.Create(image, new Rect(0, 0, image.width, image.height), new Vector2(0.5f, 0.5f));
 		}
 		#endregion
 	}

@@ -98,7 +98,8 @@ namespace RenmeVia.Helpers.Utilities
                 return;
             }
 
-            TimerManager.Instance.RemoveTimer(timerName);
+            // Removes this timer only, not a newer one registered under the same name.
+            TimerManager.Instance.RemoveTimer(this);
         }
 
         /// <summary>

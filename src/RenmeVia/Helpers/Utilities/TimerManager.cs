@@ -125,6 +125,16 @@ namespace RenmeVia.Helpers.Utilities
         }
 
         /// <summary>
+        /// Removes the timer if it is the one registered under its name.
+        /// </summary>
+        public void RemoveTimer(Timer timer)
+        {
+            Timer registered;
+            if (timers.TryGetValue(timer.TimerName, out registered) && registered == timer)
+                timers.Remove(timer.TimerName);
+        }
+
+        /// <summary>
         /// Gets the normalized progress for the chosen timer.
         /// </summary>
         /// <returns>The normalized progress.</returns>
