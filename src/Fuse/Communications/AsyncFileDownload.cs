@@ -151,7 +151,7 @@ namespace Fuse.Communications
             long totalBytesDownloaded = 0;
             using (Stream stream = HTTPResponse.GetResponseStream())
             {
-                if (stream.CanTimeout) stream.ReadTimeout = DATASTREAM_TIMEOUT; // this runtime's HTTP response stream has no read timeout
+                if (stream.CanTimeout) stream.ReadTimeout = DATASTREAM_TIMEOUT; // a stream that cannot time out takes no read timeout
                 totalBytesDownloaded = ReadDataStream(url, savePath, stream, contentLength, startBytes);
             }
 
