@@ -17,8 +17,7 @@ namespace RenmeVia.Helpers.Localization
         /// </summary>
         public static string GetLanguage()
         {
-            string retLanguage = string.Empty;
-            return retLanguage;
+            return string.Empty;
         }
     }
 }

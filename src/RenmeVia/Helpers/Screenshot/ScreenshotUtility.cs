@@ -52,9 +52,7 @@ namespace RenmeVia.Helpers.Screenshot
 
 			var rect = new Rect(0, 0, texture.width, texture.height);
 			// The pivot is placed at the sprite's centre.
-			var sprite = Sprite.Create(texture, rect,  Vector2.one * 0.5F);
-
-			return sprite;
+			return Sprite.Create(texture, rect,  Vector2.one * 0.5F);
 		}
 
 		public static bool TryLoadScreenShotSprite(string filePath, int width, int height, TextureFormat texFormat, out Sprite createdSprite)

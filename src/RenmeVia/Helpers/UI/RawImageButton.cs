@@ -133,7 +133,7 @@ namespace RenmeVia.Helpers.UI
 				//Create the material instance if and only if a pressed material is set in the inspector
 				if (pressedMaterial != null && pressedMaterial.HasProperty ("_GlowTex")) {
 						defaultMaterial = rawImage.defaultMaterial;
-						pressedMaterialInstance = Instantiate (pressedMaterial) as Material;
+						pressedMaterialInstance = Instantiate (pressedMaterial);
 						pressedMaterialInstance.SetTexture ("_GlowTex", pressedTexture);
 				}
 				//If pressed image should overlay the normal image, initialize it properly

@@ -90,8 +90,7 @@ namespace RenmeVia.Helpers.Utilities
         {
             // The Timer constructor registers the new timer by calling the other AddTimer
             // overload, so this overload only builds the timer and returns it.
-            Timer newTimer = new Timer(timerName, time, elapsedEvent, isRunning, timerType, overwriteIfExisting);
-            return newTimer;
+            return new Timer(timerName, time, elapsedEvent, isRunning, timerType, overwriteIfExisting);
         }
 
         public void AddTimer(Timer timer, bool overwriteIfExisting)
