@@ -32,9 +32,9 @@ namespace RenmeVia.Helpers
                 createdObjects = new Dictionary<string, GameObject>();
             }
 
-            foreach(GameObject gameObject in prefabs)
+            foreach(GameObject prefab in prefabs)
             {
-                TryCreatePrefab(gameObject);
+                TryCreatePrefab(prefab);
             }
 
             if(Singleton<BuildConfig>.InstanceExists)
@@ -47,10 +47,10 @@ namespace RenmeVia.Helpers
 
         protected virtual void TryCreatePrefab(GameObject prefab)
         {
-            GameObject testNull = null;
+            GameObject existing = null;
             // A destroyed Unity object compares equal to null, so its stale entry is removed and
             // the prefab is instantiated again below.
-            if(createdObjects.TryGetValue(prefab.name, out testNull) && testNull == null)
+            if(createdObjects.TryGetValue(prefab.name, out existing) && existing == null)
             {
                 createdObjects.Remove(prefab.name);
             }
@@ -67,39 +67,39 @@ namespace RenmeVia.Helpers
         {
             TargetPlatform platform = Singleton<BuildConfig>.Instance.Platform;
 
-            List<GameObject> prefabs = null;
+            List<GameObject> platformPrefabs = null;
 
             switch(platform)
             {
             case TargetPlatform.iOS:
-                prefabs = appleSpecificPrefabs;
+                platformPrefabs = appleSpecificPrefabs;
                 break;
 
             case TargetPlatform.GooglePlay:
-                prefabs = googlePlaySpecificPrefabs;
+                platformPrefabs = googlePlaySpecificPrefabs;
                 break;
 
             case TargetPlatform.Amazon:
-                prefabs = amazonSpecificPrefabs;
+                platformPrefabs = amazonSpecificPrefabs;
                 break;
 
             case TargetPlatform.KindleFTU:
-                prefabs = freeTimeSpecificPrefabs;
+                platformPrefabs = freeTimeSpecificPrefabs;
                 break;
             }
 
-            foreach(GameObject gameObject in prefabs)
+            foreach(GameObject prefab in platformPrefabs)
             {
-                TryCreatePrefab(gameObject);
+                TryCreatePrefab(prefab);
             }
 
             // These three platforms also get the shared Android prefabs, created after their
             // store-specific ones; iOS gets none.
             if(platform == TargetPlatform.GooglePlay || platform == TargetPlatform.Amazon || platform == TargetPlatform.KindleFTU)
             {
-                foreach(GameObject gameObject in androidSpecificPrefabs)
+                foreach(GameObject prefab in androidSpecificPrefabs)
                 {
-                    TryCreatePrefab(gameObject);
+                    TryCreatePrefab(prefab);
                 }
             }
         }

@@ -218,9 +218,8 @@ namespace RenmeVia.Helpers.Loading
         {
             if (PlayerPrefs.GetInt(GetPrefsKey()) != 1 && existsInStreamingAssets)
             {
-                // Runs synchronously despite its name, so the copy blocks this frame before
-                // LoadFromFile.
-                CopyCoroutine();
+                // Runs synchronously, so the copy blocks this frame before LoadFromFile.
+                CopyBundle();
             }
 
             //Check if assets are already just copied in the abstract persistence path. A bundle still
@@ -238,7 +237,7 @@ namespace RenmeVia.Helpers.Loading
             }
         }
 
-        private void CopyCoroutine()
+        private void CopyBundle()
         {
             //Attempt to test if the directory and file exists if not then create the directory
             string directoryName = Path.GetDirectoryName(GetCachedPath());

@@ -295,9 +295,9 @@ public class ParentPortalController : Singleton<ParentPortalController>
 				currentFadeTime += Time.deltaTime;
 				// Example: with fadeDuration 1 and 0.25 s elapsed, the incoming page has alpha
 				// 0.25 and the outgoing page 0.75.
-				float i = currentFadeTime / fadeDuration;
-				FadePage(fadeInCanvas, i);
-				FadePage(fadeOutCanvas,(1f - i));
+				float progress = currentFadeTime / fadeDuration;
+				FadePage(fadeInCanvas, progress);
+				FadePage(fadeOutCanvas,(1f - progress));
 
 				// Ends on the first frame past the duration, when the clamped alphas reach 1 and
 				// 0; the nav bar then unlocks and the old page is hidden.

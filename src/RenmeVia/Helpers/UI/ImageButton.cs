@@ -62,7 +62,7 @@ namespace RenmeVia.Helpers.UI
 			set { onClickEnd = value; }
 		}
 
-		public Image		RawImage{
+		public Image		NormalImage{
 			get { return normalImage; }
 			set { normalImage = value; }
 		}
