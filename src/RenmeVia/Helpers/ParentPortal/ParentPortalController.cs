@@ -255,12 +255,12 @@ public class ParentPortalController : Singleton<ParentPortalController>
         {
             if (currentPlatformNavBar.NavBarButtons[i] == btn)
             {
-                currentPlatformNavBar.NavBarButtons[i].image.color = new Color(1f, 1f, 1f);
+                currentPlatformNavBar.NavBarButtons[i].image.color = Color.white;
                 currentPlatformNavBar.NavBarButtons[i].GetComponentInChildren<Text>().color = selectedColor;
             }
             else
             {
-                currentPlatformNavBar.NavBarButtons[i].image.color = new Color(0f, 0f, 0f,0f);
+                currentPlatformNavBar.NavBarButtons[i].image.color = Color.clear;
                 currentPlatformNavBar.NavBarButtons[i].GetComponentInChildren<Text>().color = Color.white;
 
             }
