@@ -67,7 +67,7 @@ namespace PalacePets.Audio
             }
             // Each call adds a new copy of the SFX source, parented here so it lives as long as
             // this object; only ClearExtraSFX removes them.
-            EventAudioSource newSFX = Instantiate(SFX) as EventAudioSource;
+            EventAudioSource newSFX = Instantiate(SFX);
             newSFX.transform.SetParent(transform, false);
             extraSFXSources.Add(newSFX);
             return newSFX;

@@ -351,7 +351,7 @@ namespace PalacePets.Audio
         private void LoadDialogue(string petID, string language)
         {
             GameObject dxPath = LoadBank(petID, language, "Decoration");
-            GameObject decorationBank = Instantiate(dxPath) as GameObject;
+            GameObject decorationBank = Instantiate(dxPath);
             decorationBank.transform.SetParent(transform);
             dialogueBank = decorationBank.GetComponent<DecorationBankDX>();
             // Done lines are added to the accessory pool, so an accessory reaction can pick from

@@ -58,7 +58,7 @@ namespace PalacePets.Audio
             string petSelectPath = "PetSelect/Languages/{0}/{0}_PetSelect";
             string stringPath = string.Format(petSelectPath, GetLanguageCode());
             GameObject petSelectBankRaw = Resources.Load<GameObject>(stringPath);
-            GameObject petSelectBankObj = Instantiate(petSelectBankRaw) as GameObject;
+            GameObject petSelectBankObj = Instantiate(petSelectBankRaw);
             petSelectBankObj.transform.SetParent(transform);
             petSelectBank = petSelectBankObj.GetComponent<PetSelectAudioBank>();
         }

@@ -21,7 +21,7 @@ namespace PalacePets.Audio
         private void LoadRevealDialogueBank()
         {
             GameObject dxPath = LoadBank(PetCode, GetLanguageCode(), "Reveal");
-            GameObject RevealBank = Instantiate(dxPath) as GameObject;
+            GameObject RevealBank = Instantiate(dxPath);
             RevealBank.transform.SetParent(transform);
             RevealDialogueBank = RevealBank.GetComponent<RevealBank>();
         }

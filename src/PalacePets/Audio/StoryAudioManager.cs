@@ -89,7 +89,7 @@ namespace PalacePets.Audio
         private void LoadStoryBank(string petID, string language)
         {
             GameObject storypath = LoadBank(petID, language, "Story");
-            GameObject storyBank = Instantiate(storypath) as GameObject;
+            GameObject storyBank = Instantiate(storypath);
             storyBank.transform.SetParent(transform);
             StoryBank = storyBank.GetComponent<StoryModeAudioBank>();
         }

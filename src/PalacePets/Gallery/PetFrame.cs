@@ -44,7 +44,7 @@ namespace PalacePets.Gallery
         {
             this.frame.texture = texture;
             RectTransform rectTransform = frame.GetComponent<RectTransform>();
-            float width = ((float)texture.width / (float)texture.height) * rectTransform.sizeDelta.y;
+            float width = ((float)texture.width / texture.height) * rectTransform.sizeDelta.y;
             rectTransform.sizeDelta = new Vector2(width, rectTransform.sizeDelta.y);
         }
 

@@ -240,7 +240,7 @@ namespace PalacePets.PetSelect
                 return;
             }
 
-            GameObject instance = Instantiate(buffer[index]) as GameObject;
+            GameObject instance = Instantiate(buffer[index]);
             instance.transform.SetParent(petPanels[index].transform);
             // Buffered prefabs are scaled and offset the same way on every panel so all pets line
             // up with the demo position.

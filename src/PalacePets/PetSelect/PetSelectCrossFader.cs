@@ -50,7 +50,7 @@ namespace PalacePets.PetSelect
             {
                 // The material is copied so writing textures and alpha here never changes the
                 // shared asset used elsewhere.
-                windowMaterial = Object.Instantiate(windowImage.material) as Material;
+                windowMaterial = Object.Instantiate(windowImage.material);
                 windowImage.material = windowMaterial;
             }
         }
