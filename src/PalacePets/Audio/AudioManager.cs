@@ -225,8 +225,7 @@ namespace PalacePets.Audio
         }
         protected GameObject LoadBank(string petID, string language, string sceneName)
         {
-            GameObject tmp = PetBundleManager.LoadDXAudioPrefab<GameObject>(petID, sceneName, language);
-            return tmp;
+            return PetBundleManager.LoadDXAudioPrefab<GameObject>(petID, sceneName, language);
         }
         void LoadMusicBank()
         {

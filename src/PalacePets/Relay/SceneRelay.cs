@@ -54,8 +54,7 @@ namespace PalacePets.Relay
             if (Singleton<TransitionManager>.InstanceExists)
             {
                 // Use priority 2 for PetSelectPreloadTask
-                PetSelectPreloadTask petSelectPreloadTask = new PetSelectPreloadTask(2);
-                Singleton<TransitionManager>.Instance.QueueTask(petSelectPreloadTask);
+                Singleton<TransitionManager>.Instance.QueueTask(new PetSelectPreloadTask(2));
             }
         }
 
