@@ -350,8 +350,8 @@ namespace PalacePets.Audio
 
         private void LoadDialogue(string petID, string language)
         {
-            GameObject dxPath = LoadBank(petID, language, "Decoration");
-            GameObject decorationBank = Instantiate(dxPath);
+            GameObject dxPrefab = LoadBank(petID, language, "Decoration");
+            GameObject decorationBank = Instantiate(dxPrefab);
             decorationBank.transform.SetParent(transform);
             dialogueBank = decorationBank.GetComponent<DecorationBankDX>();
             // Done lines are added to the accessory pool, so an accessory reaction can pick from

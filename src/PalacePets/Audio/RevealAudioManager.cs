@@ -20,8 +20,8 @@ namespace PalacePets.Audio
 
         private void LoadRevealDialogueBank()
         {
-            GameObject dxPath = LoadBank(PetCode, GetLanguageCode(), "Reveal");
-            GameObject RevealBank = Instantiate(dxPath);
+            GameObject dxPrefab = LoadBank(PetCode, GetLanguageCode(), "Reveal");
+            GameObject RevealBank = Instantiate(dxPrefab);
             RevealBank.transform.SetParent(transform);
             RevealDialogueBank = RevealBank.GetComponent<RevealBank>();
         }

@@ -88,8 +88,8 @@ namespace PalacePets.Audio
 
         private void LoadStoryBank(string petID, string language)
         {
-            GameObject storypath = LoadBank(petID, language, "Story");
-            GameObject storyBank = Instantiate(storypath);
+            GameObject storyPrefab = LoadBank(petID, language, "Story");
+            GameObject storyBank = Instantiate(storyPrefab);
             storyBank.transform.SetParent(transform);
             StoryBank = storyBank.GetComponent<StoryModeAudioBank>();
         }

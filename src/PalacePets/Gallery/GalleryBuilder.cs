@@ -95,11 +95,11 @@ namespace PalacePets.Gallery
             // and that index is excluded from file loading so the loader does not replace it.
             if (index == controller.CurrentPetIndex)
             {
-                RevealData revealRevealData = RenmeVia.Helpers.Singleton<GameManager>.Instance.SceneData as RevealData;
+                RevealData revealData = RenmeVia.Helpers.Singleton<GameManager>.Instance.SceneData as RevealData;
 
-                if (revealRevealData != null)
+                if (revealData != null)
                 {
-                    newWall.SetFrameTexture(revealRevealData.RevealedTexture);
+                    newWall.SetFrameTexture(revealData.RevealedTexture);
                     fileLoader.SetExclusionIndex(index);
                 }
             }
