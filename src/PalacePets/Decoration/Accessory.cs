@@ -56,11 +56,11 @@ namespace PalacePets.Decoration
         /// </summary>
         public void OnEndDrag(PointerEventData eventData)
         {
-            //Can we place it? if not then remove the accessory
-            bool canPlace = Singleton<SlideUpPanelManager>.Instance.CancelAccessory(this.transform);
+            //Dropped below the cancel line? then remove the accessory
+            bool isCancelled = Singleton<SlideUpPanelManager>.Instance.CancelAccessory(this.transform);
 
             //Calculate the world position touched
-            Vector3 worldPositionDelta = Camera.main.ScreenToWorldPoint(Input.mousePosition) +
+            Vector3 worldPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition) +
                                          this.touchOffset;
 
             // Only the delta of the final drag event is tested, so a slow drag ending in a quick
@@ -73,13 +73,13 @@ namespace PalacePets.Decoration
                 // Direction from the current position toward the last pointer point; if both
                 // coincide the normalized vector is zero and the accessory stays put until
                 // destroyed.
-                this.swipeDirection = worldPositionDelta - this.transform.position;
+                this.swipeDirection = worldPosition - this.transform.position;
                 this.swipeAwaySpeedMultiplier = eventData.delta.magnitude *
                                                 this
                                                     .swipeAwayModifier; //Set the speed multiplier to be higher the faster they swiped it away
                 ((DecorationAudioManager)Singleton<AudioManager>.Instance).PlayRemoveAccessory();
             }
-            else if (canPlace)
+            else if (isCancelled)
             {
                 // Removed from the accessory list immediately, so it is never saved for the reveal
                 // scene.

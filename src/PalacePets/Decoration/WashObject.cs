@@ -38,11 +38,11 @@ namespace PalacePets.Decoration
                     // The removal delay grows with distance from the particle source, about 0.005
                     // s per unit, scaled by a random 1 to 1.5. At 100 units the delay is 0.5 to
                     // 0.75 s.
-                    float duration = Vector2.Distance(particleComponent.transform.position, transform.position);
-                    float modifier = duration * 0.005f;
-                    modifier *= Random.Range(1f, 1.5f);
+                    float distance = Vector2.Distance(particleComponent.transform.position, transform.position);
+                    float delay = distance * 0.005f;
+                    delay *= Random.Range(1f, 1.5f);
 
-                    ParentTool.DestroyPlacedObject(gameObject, modifier);
+                    ParentTool.DestroyPlacedObject(gameObject, delay);
                 }
             }
 
