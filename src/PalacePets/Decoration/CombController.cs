@@ -49,10 +49,9 @@ namespace PalacePets.Decoration
         {
             // Must match the target rule in AnimationController.Start so the transform changed
             // here is the one reset later.
-            Transform target = animationController.transform.parent.name.Contains("Parent")
+            return animationController.transform.parent.name.Contains("Parent")
                 ? animationController.transform.parent
                 : animationController.transform;
-            return target;
         }
     }
 

@@ -102,7 +102,7 @@ namespace PalacePets.Decoration
             if (furController == null)
                 return;
 
-            var newFur = Instantiate(furPrefab, Camera.main.ScreenToWorldPoint(Input.mousePosition), Quaternion.identity) as FurController;
+            var newFur = Instantiate(furPrefab, Camera.main.ScreenToWorldPoint(Input.mousePosition), Quaternion.identity);
             newFur.GetComponent<Image>().color = furController.FurColor;
             newFur.transform.SetParent(DecorationGameManager.Instance.Pet.transform);
             // Resets the scale after parenting under the pet.

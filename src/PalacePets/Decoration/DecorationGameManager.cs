@@ -77,7 +77,6 @@ namespace PalacePets.Decoration
 			GameManager.Instance.SceneData = this.GenerateRevealSceneData();
 
 			//Load the scene (after colors are set otherwise it effects the whole screen because we have to turn off alpha on it)
-			SceneRelay relay = SceneRelay.Instance;
 			SceneRelay.Instance.LoadReveal();
 		}
 
@@ -113,7 +112,7 @@ namespace PalacePets.Decoration
 			{
 				Vector2 pos = (Vector2) pedestalTransform.InverseTransformPoint(accessory.transform.position);
 				// Saves the "shiny_" variant name of each accessory's sprite.
-				saveData.Accessories.Add(new Data.AccessoryInfo("shiny_" + accessory.sprite.name.ToString(), pos));
+				saveData.Accessories.Add(new Data.AccessoryInfo("shiny_" + accessory.sprite.name, pos));
 			}
 
 			return saveData;

@@ -121,8 +121,7 @@ namespace PalacePets.Decoration
 
         public Transform GetActiveSet()
         {
-            var activeTransform = this.activeSet == -1 ? null : this.accessorySets[this.activeSet];
-            return activeTransform;
+            return this.activeSet == -1 ? null : this.accessorySets[this.activeSet];
         }
 
         public string GetShinySetSpriteName()
@@ -132,7 +131,7 @@ namespace PalacePets.Decoration
                 return string.Empty;
             }
             // Must match the "shiny_" naming used for single accessories in the reveal data.
-            return "shiny_" + this.GetActiveSet().GetComponent<Image>().sprite.name.ToString();
+            return "shiny_" + this.GetActiveSet().GetComponent<Image>().sprite.name;
         }
 
         public void OpenMouth()

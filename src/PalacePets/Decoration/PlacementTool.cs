@@ -42,7 +42,7 @@ namespace PalacePets.Decoration
             // capped.
             if(Physics2D.OverlapCircleAll(Camera.main.ScreenToWorldPoint(Input.mousePosition), circleCastRadius, soap).Length == 0)
             {
-                var newBath = Instantiate(gameObjectToPlace, Camera.main.ScreenToWorldPoint(Input.mousePosition), Quaternion.identity) as GameObject;
+                var newBath = Instantiate(gameObjectToPlace, Camera.main.ScreenToWorldPoint(Input.mousePosition), Quaternion.identity);
                 newBath.transform.eulerAngles = new Vector3(0, 0, Random.Range(0, 360));
                 newBath.transform.SetParent(DecorationGameManager.Instance.Pet.transform);
                 newBath.transform.localScale = Vector2.one;

@@ -44,8 +44,7 @@ namespace PalacePets.UI
             // While dragging, the scroll-progress fade always wins over a fade-in that is running.
             if(!scrollSnap.IsDragging && enableLerp)
             {
-                float lerpValue = Mathf.Lerp(0, 1, ((Time.timeSinceLevelLoad - timeToStartLerp) / lerpTime));
-                SetTransparency(lerpValue);
+                SetTransparency(Mathf.Lerp(0, 1, ((Time.timeSinceLevelLoad - timeToStartLerp) / lerpTime)));
             }
             else
             {

@@ -24,8 +24,7 @@ namespace PalacePets.UI
 
         public override string ToString()
         {
-            string debugString = string.Format("Transform: {0}, NormalisedPosition: {1}, Order: {2}", NextItemTransform, NormalisedPositionTo, Order);
-            return debugString;
+            return string.Format("Transform: {0}, NormalisedPosition: {1}, Order: {2}", NextItemTransform, NormalisedPositionTo, Order);
         }
     }
 }
