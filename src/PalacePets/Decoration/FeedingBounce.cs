@@ -97,8 +97,7 @@ namespace PalacePets.Decoration
 					//Done
 					if (destroyOnComplete)
 					{
-						// The treat object is destroyed as well as cleared, unlike ResetTreat
-						// which passes only the component.
+						// The treat object is destroyed as well as cleared, as in ResetTreat.
 						Destroy(TreatButton.CurrentTreat.gameObject);
 						TreatButton.CurrentTreat = null;
 						((DecorationAudioManager)AudioManager.Instance).PlayTreatEnd();

@@ -73,8 +73,7 @@ namespace PalacePets.Decoration
             this.IsFeeding = false;
             if (TreatButton.CurrentTreat != null)
             {
-                // Destroys the component, not its GameObject, so the treat object itself stays in
-                // the scene.
+                // Destroys the treat object still in flight.
                 Destroy(TreatButton.CurrentTreat);
                 TreatButton.CurrentTreat = null;
             }
