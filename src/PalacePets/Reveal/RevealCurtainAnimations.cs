@@ -79,12 +79,11 @@ namespace PalacePets.Reveal
                 rightCurtain.position = Vector3.SmoothDamp(rightCurtain.position, rightFinalPosition, ref rightSpeedTest, Time.deltaTime * timeMultiplier);
                 leftCurtain.position = Vector3.SmoothDamp(leftCurtain.position, leftFinalPosition, ref leftSpeedTest, Time.deltaTime * timeMultiplier);
 
-                // Despite the names these are plain distances, not squared.
-                float sqrD1 = (rightCurtain.position - rightFinalPosition).magnitude;
-                float sqrD2 = (leftCurtain.position - leftFinalPosition).magnitude;
+                float rightDistance = (rightCurtain.position - rightFinalPosition).magnitude;
+                float leftDistance = (leftCurtain.position - leftFinalPosition).magnitude;
 
                 // Ends as soon as either curtain is within one unit.
-                if (sqrD1 < 1 || sqrD2 < 1)
+                if (rightDistance < 1 || leftDistance < 1)
                 {
                     // Set once, so the event fires once and the damping stops.
                     animationEnded = true;
