@@ -53,7 +53,7 @@ namespace PalacePets.Relay
         {
             if (Singleton<TransitionManager>.InstanceExists)
             {
-                // Use priority 2 for PetSelectPreloadTask
+                // Preload the pet images within two of the current pet
                 Singleton<TransitionManager>.Instance.QueueTask(new PetSelectPreloadTask(2));
             }
         }
